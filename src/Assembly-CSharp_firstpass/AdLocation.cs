@@ -1,0 +1,7 @@
+public enum AdLocation
+{
+	AfterChallenge,
+	AfterMoveInCorrespondenceMatch,
+	AfterGameCompleted,
+	General
+}

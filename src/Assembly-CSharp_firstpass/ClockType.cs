@@ -1,0 +1,5 @@
+public enum ClockType
+{
+	Fischer,
+	Correspondence
+}

@@ -1,0 +1,5 @@
+public enum ColoringSetting
+{
+	Random,
+	Pattern
+}

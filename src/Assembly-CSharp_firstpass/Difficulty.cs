@@ -1,0 +1,7 @@
+public enum Difficulty
+{
+	VeryEasy,
+	Easy,
+	Medium,
+	Advanced
+}

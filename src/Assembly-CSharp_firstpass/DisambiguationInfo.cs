@@ -1,0 +1,7 @@
+public enum DisambiguationInfo
+{
+	No,
+	File,
+	Rank,
+	FileRank
+}

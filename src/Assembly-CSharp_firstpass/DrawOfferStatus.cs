@@ -1,0 +1,6 @@
+public enum DrawOfferStatus
+{
+	NoOffer,
+	OpponentsOffer,
+	PlayersOffer
+}

@@ -1,0 +1,5 @@
+public enum HintOption
+{
+	Off,
+	On
+}

@@ -1,0 +1,6 @@
+public interface IAdController
+{
+	bool isInterstitialReady { get; }
+
+	void DisplayInterstitialAd();
+}

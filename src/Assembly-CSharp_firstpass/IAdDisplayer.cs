@@ -1,0 +1,4 @@
+public interface IAdDisplayer
+{
+	void DisplayAdIfNeeded(AdLocation adLocation);
+}

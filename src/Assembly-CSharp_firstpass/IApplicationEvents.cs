@@ -1,0 +1,8 @@
+using UniRx;
+
+public interface IApplicationEvents
+{
+	IObservable<Unit> applicationDidBecomeActive { get; }
+
+	IObservable<Unit> applicationDidBecomeInactive { get; }
+}

@@ -1,0 +1,6 @@
+public interface ILocalGameStore
+{
+	void SaveGame(LocalGameState localGameState);
+
+	void DeleteGameWithId(string id);
+}

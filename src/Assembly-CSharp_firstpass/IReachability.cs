@@ -1,0 +1,8 @@
+using UniRx;
+
+public interface IReachability
+{
+	bool isNetworkReachable { get; }
+
+	IObservable<Unit> networkReachabilityChanged { get; }
+}

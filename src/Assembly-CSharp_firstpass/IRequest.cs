@@ -1,0 +1,4 @@
+public interface IRequest
+{
+	string id { get; }
+}

@@ -1,0 +1,7 @@
+using UniRx;
+using TimeSpan = System.TimeSpan;
+
+public interface IScheduledEventsEmitter
+{
+	IObservable<long> Every(TimeSpan period);
+}

@@ -1,0 +1,8 @@
+public interface ITimingsController
+{
+	bool IsRightTimeToDisplayAd(AdLocation adLocation);
+
+	void RegisterAdDisplayed(AdLocation adLocation);
+
+	void RegisterCorrespondenceMoveMade();
+}

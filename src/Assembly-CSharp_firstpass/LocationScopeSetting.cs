@@ -1,0 +1,5 @@
+public enum LocationScopeSetting
+{
+	Local,
+	Online
+}

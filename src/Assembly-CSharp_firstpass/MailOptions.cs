@@ -1,0 +1,7 @@
+public enum MailOptions
+{
+	None,
+	SetStart,
+	SetEnd,
+	Send
+}

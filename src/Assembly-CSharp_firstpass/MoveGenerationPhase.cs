@@ -1,0 +1,7 @@
+public enum MoveGenerationPhase
+{
+	Empty,
+	NeedsTarget,
+	NeedsPromotionPiece,
+	Complete
+}

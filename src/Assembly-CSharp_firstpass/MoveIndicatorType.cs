@@ -1,0 +1,5 @@
+public enum MoveIndicatorType
+{
+	IllegalReachable,
+	Allowed
+}

@@ -1,0 +1,10 @@
+using UniRx;
+using UnityEngine;
+
+public class WebPageViewModel
+{
+  public void OpenWebPageTapped()
+  {
+    Application.OpenURL("https://www.gamestudio.example/colourchess/");
+  }
+}

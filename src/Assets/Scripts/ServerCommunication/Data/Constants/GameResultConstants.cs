@@ -1,0 +1,3 @@
+public class GameResultConstants {
+    public const string draw = "draw";
+}

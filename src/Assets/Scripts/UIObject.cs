@@ -1,0 +1,50 @@
+using UnityEngine;
+
+namespace BravaNex.UIKit
+{
+    public class UIObject
+    {
+        public static T CreatePrefabbedUIElement<T>(string objectName = null, string prefabPath = null) where T : UIElement
+        {
+            var newPrefab = Resources.Load<T>(prefabPath ?? typeof(T).Name);
+            var newUIElement = Object.Instantiate(newPrefab);
+            newUIElement.gameObject.name = objectName ?? typeof(T).Name;
+            Initialize(newUIElement);
+            return newUIElement;
+        }
+
+        public static T CreateUIElementWithComponent<T>(string objectName = null) where T : Behaviour
+        {
+            var uiElement = CreateUIElement<UIElement>(objectName ?? typeof(T).Name);
+            var component = uiElement.gameObject.AddComponent<T>();
+            return component;
+        }
+
+        public static T CreateUIElement<T>(string objectName = null) where T : UIElement
+        {
+            var uiElement = CreateWithComponent<T>(objectName ?? typeof(T).Name);
+            Initialize(uiElement);
+            return uiElement;
+        }
+
+        static T CreateWithComponent<T>(string objectName) where T : Behaviour
+        {
+            var gameObject = Create(objectName);
+            var component = gameObject.AddComponent<T>();
+            return component;
+        }
+
+        static GameObject Create(string name)
+        {
+            var newObject = new GameObject(name, typeof(RectTransform));
+            return newObject;
+        }
+
+        static void Initialize<T>(T component) where T : UIElement
+        {
+            component.rectTransform.sizeDelta = Vector2.zero;
+            component.rectTransform.anchoredPosition = Vector2.zero;
+            component.Initialize();
+        }
+    }
+}

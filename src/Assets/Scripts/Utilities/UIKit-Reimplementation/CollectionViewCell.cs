@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace BravaNex.UIKit
+{
+    public class CollectionViewCell
+      : View
+    {
+        
+    }
+}

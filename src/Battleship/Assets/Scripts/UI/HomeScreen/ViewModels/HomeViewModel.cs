@@ -1,0 +1,7 @@
+using UniRx;
+using UnityEngine;
+
+public class HomeViewModel
+{
+    public CompositeDisposable disposables = new CompositeDisposable();
+}

@@ -1,0 +1,11 @@
+using Unity.Linq;
+using UnityEngine;
+
+public static class GameObjectExtensions
+{
+	public static void DeactivateAndDestroy(this GameObject gameObject)
+	{
+		gameObject.SetActive(false);
+		gameObject.Destroy(true == Application.isPlaying ? false : true);
+	}
+}

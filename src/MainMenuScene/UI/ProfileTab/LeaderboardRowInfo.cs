@@ -1,0 +1,15 @@
+public class LeaderboardRowInfo
+{
+	public int rank;
+	public string userID;
+	public int rating;
+	public bool isUserData;
+
+	public LeaderboardRowInfo(int index, LeaderboardPlayerData playerData, string userID)
+	{
+		rank = playerData.rank + 1;
+		this.userID = playerData.userId;
+		rating = (int)playerData.rating;
+		isUserData = playerData.userId == userID;
+	}
+}

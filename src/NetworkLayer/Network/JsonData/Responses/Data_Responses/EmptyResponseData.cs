@@ -1,0 +1,3 @@
+using Newtonsoft.Json;
+
+public class EmptyResponseData : IResponseData {}

@@ -1,0 +1,4 @@
+using Newtonsoft.Json;
+
+[JsonConverter(typeof(NullResponseDataConverter))]
+public class NullResponseData : IResponseData {}

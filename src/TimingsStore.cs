@@ -1,0 +1,92 @@
+using System;
+using BravaNex.DotNET;
+using System.Linq;
+
+public class TimingsStore
+{
+    readonly IFileManager fileManager;
+    readonly IFileSystem fileSystem;
+    readonly ISerializer serializer;
+    DateTime timeOfLastAdDisplayed
+    {
+        get
+        {
+            var timeOfLastAdDisplayedAfterChallenge = Convert.ToDateTime(timings.timeOfLastAdDisplayedAfterChallenge);
+            var timeOfLastAdDisplayedAfterMoveInCorrespondenceGame = Convert.ToDateTime(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame);
+            return new[] {timeOfLastAdDisplayedAfterChallenge, timeOfLastAdDisplayedAfterMoveInCorrespondenceGame}.Max();
+        }
+    }
+
+    Timings timings;
+
+    public TimingsStore(IFileManager fileManager, IFileSystem fileSystem, ISerializer serializer)
+    {
+        this.fileManager = fileManager;
+        this.fileSystem = fileSystem;
+        this.serializer = serializer;
+    }
+
+    public int numberOfMovesInCorrespondenceGameSinceLastAd
+    {
+        get { return timings.numberOfMovesInCorrespondenceGameSinceLastAd; }
+        set { timings.numberOfMovesInCorrespondenceGameSinceLastAd = value; }
+    }
+
+    public DateTime? TimeOfLastAdDisplayed(AdLocation adLocation)
+    {
+        switch(adLocation)
+        {
+            case AdLocation.AfterChallenge:
+                return Convert.ToDateTime(timings.timeOfLastAdDisplayedAfterChallenge);
+            case AdLocation.AfterMoveInCorrespondenceMatch:
+                return Convert.ToDateTime(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame);
+            case AdLocation.General:
+                return Convert.ToDateTime(timeOfLastAdDisplayed);
+        }
+
+        return null;
+    }
+
+    public void SetTimeOfLastAdDisplayed(AdLocation adLocation, DateTime time)
+    {
+        switch(adLocation)
+        {
+            case AdLocation.AfterChallenge:
+                timings.timeOfLastAdDisplayedAfterChallenge = time.ToString();
+                break;
+            case AdLocation.AfterMoveInCorrespondenceMatch:
+                timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame = time.ToString();
+                break;
+        }
+    }
+
+    public void Save()
+    {
+        var path = fileSystem.timingsPath;
+        serializer.TrySave(timings, path);
+    }
+
+    public void Load()
+    {
+        var path = fileSystem.timingsPath;
+        if(!fileManager.FileExists(path))
+        {
+            timings = new Timings();
+            SetTimeOfLastAdDisplayed(AdLocation.AfterChallenge, DateTime.UtcNow);
+            SetTimeOfLastAdDisplayed(AdLocation.AfterMoveInCorrespondenceMatch, DateTime.UtcNow);
+            var fileCouldBeSaved = serializer.TrySave(timings, path);
+            if(!fileCouldBeSaved)
+            {
+                throw new TimingsStoreException.CouldNotCreateNewTimingsFile();
+            }
+        }
+        else
+        {
+            timings = serializer.TryLoad<Timings>(path);
+            if(timings == null)
+            {
+                throw new TimingsStoreException.CouldNotLoadExistingTimingsFile();
+            }
+        }
+    }
+}
