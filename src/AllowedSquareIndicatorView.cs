@@ -37,7 +37,7 @@ public class AllowedSquareIndicatorView : View
             return;
         }
         
-        if(moveIndicatorData.type == MoveIndicatorType.Illegal)
+        if(moveIndicatorData.type == MoveIndicatorType.IllegalReachable)
         {
             image.color = ThemeColor.indicatorIllegalFill;
             imageOutline.color = ThemeColor.indicatorIllegalOutline;

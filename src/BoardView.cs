@@ -5,7 +5,7 @@ using BravaNex.UIKit;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using static GameModel;
+using GameModel;
 
 class BoardView : View
 {

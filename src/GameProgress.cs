@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using static GameModel;
+using GameModel;
 
 public struct GameProgress
 {

@@ -76,10 +76,10 @@ public class MultiplayerCommunicator {
 
     private GameState currentGameState => user.ActiveGameWithId(gameInfo.gameId);
 
-    private UniRx.IObservable<UniRx.Unit> playerHasMadeAMove => gameController.GetBoardStateChangedObservable().
+    private IObservable<UniRx.Unit> playerHasMadeAMove => gameController.GetBoardStateChangedObservable().
         Where(_ => WasLastMoveOnBoardMadeByPlayer());
 
-    private UniRx.IObservable<DrawResponseData> receivedDrawResponseForThisGame => serverAccessPoint.drawResponse.
+    private IObservable<DrawResponseData> receivedDrawResponseForThisGame => serverAccessPoint.drawResponse.
         Where(response => response.gameUUID == gameInfo.gameId);
 
     private void SetResultWhenTimeExpiresOrGameIsResignedOrDrawn() {
@@ -87,7 +87,7 @@ public class MultiplayerCommunicator {
         var resultWhenGameIsResigned = ResultWhenGameIsResigned();
         var resultWhenGameIsDrawn = ResultWhenGameIsDrawn();
         
-        UniRx.IObservable<GameModel.GameResultWithReason> gameEndingResult = UniRx.Observable.Merge(
+        IObservable<GameModel.GameResultWithReason> gameEndingResult = UniRx.Observable.Merge(
             resultWhenTimeExpires,
             resultWhenGameIsResigned,
             resultWhenGameIsDrawn
@@ -106,7 +106,7 @@ public class MultiplayerCommunicator {
             AddTo(disposables);
     }
 
-    private UniRx.IObservable<MakeMoveRequestReceivedFeedbackData> SendPlayerMove() {
+    private IObservable<MakeMoveRequestReceivedFeedbackData> SendPlayerMove() {
         GameProgress progress = gameController.GetProgress();
         GameModel.PGNGame game = progress.BuildPGN();
         string gameText = gameFormatter.FormatGame(game);
@@ -214,7 +214,7 @@ public class MultiplayerCommunicator {
         return color == gameInfo.userColor ? user.id : gameInfo.opponentId.Value;
     }
     
-    private UniRx.IObservable<GameModel.GameResultWithReason> ResultWhenTimeExpires() {
+    private IObservable<GameModel.GameResultWithReason> ResultWhenTimeExpires() {
         var playerWithExpiredTime = gameController.playerWithExpiredTime.Share();
         return playerWithExpiredTime.
             Select(colorOfPlayerWithExpiredTime => PlayerIdForColor(colorOfPlayerWithExpiredTime)).
@@ -228,20 +228,20 @@ public class MultiplayerCommunicator {
             Select(gameResult => new GameModel.GameResultWithReason(gameResult, GameModel.EndGameType.TimeOut));
     }
 
-    private UniRx.IObservable<GameModel.GameResultWithReason> ResultWhenGameIsResigned() {
-        UniRx.IObservable<GameModel.GameResultWithReason> resultWhenUserResigns = resignationRequested.
+    private IObservable<GameModel.GameResultWithReason> ResultWhenGameIsResigned() {
+        IObservable<GameModel.GameResultWithReason> resultWhenUserResigns = resignationRequested.
             SelectMany(_ => serverAccessPoint.SendResignRequest(gameInfo.gameId)).
             Select(_ => GameModel.GameResultConverter.FromLosingPlayer(gameInfo.userColor)).
             Select(gameResult => new GameModel.GameResultWithReason(gameResult, GameModel.EndGameType.Resign)).
             Delay(TimeSpan.FromSeconds(0.35));
         
-        UniRx.IObservable<GameModel.GameResultWithReason> resultWhenOpponentResigns = serverAccessPoint.resignResponse.
+        IObservable<GameModel.GameResultWithReason> resultWhenOpponentResigns = serverAccessPoint.resignResponse.
             Where(response => response.gameUUID == gameInfo.gameId).
             Take(1).
             Select(_ => GameModel.GameResultConverter.FromWinningPlayer(gameInfo.userColor)).
             Select(gameResult => new GameModel.GameResultWithReason(gameResult, GameModel.EndGameType.Resign));
 
-        UniRx.IObservable<GameModel.GameResultWithReason> combinedResults = UniRx.Observable.Merge(
+        IObservable<GameModel.GameResultWithReason> combinedResults = UniRx.Observable.Merge(
             resultWhenUserResigns,
             resultWhenOpponentResigns
         );
@@ -249,15 +249,15 @@ public class MultiplayerCommunicator {
         return combinedResults;
     }
 
-    private UniRx.IObservable<GameModel.GameResultWithReason> ResultWhenGameIsDrawn() {
-        UniRx.IObservable<UniRx.Unit> drawWhenUserAccepts = drawRequested.
+    private IObservable<GameModel.GameResultWithReason> ResultWhenGameIsDrawn() {
+        IObservable<UniRx.Unit> drawWhenUserAccepts = drawRequested.
             Where(_ => gameInfo.opponentId.Value != null && currentGameState.drawRequest == gameInfo.opponentId.Value).
             SelectMany(_ => serverAccessPoint.SendDrawRequest(gameInfo.gameId, true));
 
-        UniRx.IObservable<DrawResponseData> drawWhenRequestIsMadeAndOpponentAccepts = receivedDrawResponseForThisGame.
+        IObservable<DrawResponseData> drawWhenRequestIsMadeAndOpponentAccepts = receivedDrawResponseForThisGame.
             Where(response => response.draw && currentGameState.drawRequest == user.id);
 
-        UniRx.IObservable<GameModel.GameResultWithReason> combinedResults = UniRx.Observable.Merge(
+        IObservable<GameModel.GameResultWithReason> combinedResults = UniRx.Observable.Merge(
             drawWhenUserAccepts.AsUnitObservable(),
             drawWhenRequestIsMadeAndOpponentAccepts.AsUnitObservable()
         )
@@ -270,21 +270,21 @@ public class MultiplayerCommunicator {
     }
 
     private void StartUpdatingDrawState() {
-        UniRx.IObservable<UniRx.Unit> sendDrawRequestWhenUserRequestsIt = drawRequested.
+        IObservable<UniRx.Unit> sendDrawRequestWhenUserRequestsIt = drawRequested.
             Where(_ => currentGameState.drawRequest == null).
             SelectMany(_ => serverAccessPoint.SendDrawRequest(gameInfo.gameId, true));
         
-        UniRx.IObservable<UniRx.Unit> sendDrawRejectionWhenUserPlaysAnotherMove = playerHasMadeAMove.
+        IObservable<UniRx.Unit> sendDrawRejectionWhenUserPlaysAnotherMove = playerHasMadeAMove.
             Where(_ => gameInfo.opponentId.Value != null && currentGameState.drawRequest == gameInfo.opponentId.Value).
             SelectMany(_ => serverAccessPoint.SendDrawRequest(gameInfo.gameId, false));
 
-        UniRx.IObservable<DrawResponseData> emptyDrawState_userReceivesDrawAcceptance = receivedDrawResponseForThisGame.
+        IObservable<DrawResponseData> emptyDrawState_userReceivesDrawAcceptance = receivedDrawResponseForThisGame.
             Where(response => response.draw && currentGameState.drawRequest == null);
 
-        UniRx.IObservable<DrawResponseData> opponentHasRequestedDrawAndUserRejectsIt = receivedDrawResponseForThisGame.
+        IObservable<DrawResponseData> opponentHasRequestedDrawAndUserRejectsIt = receivedDrawResponseForThisGame.
             Where(response => !response.draw && currentGameState.drawRequest == user.id);
 
-        UniRx.IObservable<string> combinedResults = UniRx.Observable.Merge(
+        IObservable<string> combinedResults = UniRx.Observable.Merge(
             sendDrawRequestWhenUserRequestsIt.Select(_ => user.id),
             sendDrawRejectionWhenUserPlaysAnotherMove.Select(_ => null as string),
             emptyDrawState_userReceivesDrawAcceptance.Select(_ => gameInfo.opponentId.Value),

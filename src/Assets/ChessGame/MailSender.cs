@@ -43,7 +43,7 @@ public class MailSender
     {
         PGNGame game = new PGNGame();
         game.result = GameResult.Open;
-        SetupBoardState setupBoardState = progress.boardSetup;
+        BoardState setupBoardState = progress.boardSetup;
         BoardState boardState = new BoardState(setupBoardState);
         game.moveTextList = new MoveTextEntryList();
 

@@ -1,6 +1,6 @@
+using System;
 using System.Linq;
 using BravaNex.UIKit;
-using BravaNex.Unirx;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using BravaNex.Unirx;
 using UniRx;
 using UnityEngine;
 

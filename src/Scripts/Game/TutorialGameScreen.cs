@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -8,7 +9,7 @@ using UniRx.Triggers;
 using BravaNex.DotNET;
 using BravaNex.UIKit;
 
-public class TutorialGameScreen : Screen
+public class TutorialGameScreen : BravaNex.UIKit.Screen
 {
     private TutorialGameViewModel viewModel;
     private TextMeshProUGUI instructionsTextView;

@@ -1,7 +1,8 @@
+using System;
 using System.Linq;
 using System.Collections.Generic;
 using UniRx;
-using static GameModel;
+using GameModel;
 
 public class TutorialGameViewModel
 {

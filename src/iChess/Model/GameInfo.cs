@@ -45,7 +45,7 @@ public class GameInfo
         bool amHost = gameState.host == userId;
 
         // userColor determination
-        PlayerColor hostColor = gameState.configuration.hostColor == HostColorChoice.White ?
+        PlayerColor hostColor = gameState.configuration.hostColor == PlayerColorSetting.White ?
             PlayerColor.White : PlayerColor.Black;
         PlayerColor userColor = amHost ? hostColor : hostColor.Opposite();
 

@@ -47,7 +47,7 @@ public class ClockTimesCalculator
         }
 
         var moves = MoveLengths(timeCreated, moveTimes).ToList();
-        if (clock.type == ClockType.KillTheClock)
+        if (clock.type == ClockType.Fischer)
         {
             for (int moveIndex = indexOfClockStart; moveIndex < moves.Count; moveIndex++)
             {
@@ -58,7 +58,7 @@ public class ClockTimesCalculator
         else if (clock.type == ClockType.Correspondence)
         {
             var lastCompletedTurnInfo = TurnInfoForMove(moves.Count - 1, boardSetup);
-            if (lastCompletedTurnInfo.phase == TurnPhase.Pieces)
+            if (lastCompletedTurnInfo.phase == TurnPhase.Reaction)
             {
                 timeRemaining[lastCompletedTurnInfo.currentPlayer] = timeRemaining[lastCompletedTurnInfo.currentPlayer].Subtract(moves.Last());
             }

@@ -1,5 +1,4 @@
 using BravaNex.UIKit;
-using BravaNex.Unirx;
 using UniRx;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using BravaNex.Unirx;
 using BravaNex.UIKit;
 using UnityEngine;
 using UnityEngine.UI;

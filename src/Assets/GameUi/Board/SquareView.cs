@@ -1,3 +1,4 @@
+using System;
 using DG.Tweening;
 using BravaNex.UIKit;
 using UniRx;

@@ -317,8 +317,8 @@ public class GameController : IGameController
 
 	public void SyncClock(ClockTimesPair timesPair)
 	{
-		clock.SetTimes(timeRemainingForWhite: TimeSpan.FromSeconds(timesPair.white),
-					   timeRemainingForBlack: TimeSpan.FromSeconds(timesPair.black));
+		clock.SetTimes(whiteTime: TimeSpan.FromSeconds(timesPair.white),
+					   blackTime: TimeSpan.FromSeconds(timesPair.black));
 	}
 
 	public readonly Clock clock;
@@ -338,7 +338,7 @@ public class GameController : IGameController
 		var shouldPause = clock.isRunning;
 		if (shouldPassTurn)
 		{
-			clock.NextPlayer(pause: shouldPause);
+			clock.NextPlayer(shouldIncrement: shouldPause);
 		}
 
 		if (!clock.isRunning)

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using BravaNex.UIKit;
 using TMPro;
-using BravaNex.PlatformSupport;
 
 public class IAPScreen : BravaNex.UIKit.Screen {
     private IAPScreenViewModel viewModel;

@@ -57,7 +57,7 @@ class NavigationService
         challengeProgressStore.Load();
         localGameStore = new LocalGameStore(fileManager, directoryManager, fileSystem);
         var scheduledEventsEmitter = new ScheduledEventsEmitter();
-        var websocket = new ObservableWebSocket("ws://game-server.example:8000/server");
+        var websocket = new ObservableWebSocket(AppInfo.serverURL);
         var reachability = new Reachability();
         var connectionController = new ConnectionController(websocket, scheduledEventsEmitter, applicationEvents, reachability, ConnectionConfiguration.Default);
         var serverCommunicationConfiguration = ServerCommunicationConfiguration.Default;

@@ -1,3 +1,4 @@
+using System;
 using BravaNex.UIKit;
 using TMPro;
 using UnityEngine;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 
-public class LeaderboardScreen : Screen
+public class LeaderboardScreen : BravaNex.UIKit.Screen
 {
 	// References.
 	private readonly LeaderboardViewModel viewModel;

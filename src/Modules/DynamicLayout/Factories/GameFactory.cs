@@ -1,7 +1,5 @@
 using System;
 using GameModel;
-using BrirarelCore;
-using BravaNex.Base;
 using BravaNex.DotNET;
 
 public class GameFactory {

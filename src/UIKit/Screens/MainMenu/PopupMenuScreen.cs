@@ -1,8 +1,8 @@
+using System;
 using System.Linq;
 using DG.Tweening;
 using BravaNex.DotNET;
 using BravaNex.UIKit;
-using UIKit.Screens;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

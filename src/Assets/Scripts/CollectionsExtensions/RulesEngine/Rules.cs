@@ -320,7 +320,7 @@ public class Rules : IRules
     private MoveData CreateMoveData(PGNMove pgnMove, BoardState boardState)
     {
         MoveData moveData = new MoveData();
-        if (pgnMove.Type == MoveType.None)
+        if (pgnMove.Type == MoveType.Empty)
         {
             return moveData;
         }

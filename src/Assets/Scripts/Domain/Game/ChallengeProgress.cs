@@ -26,8 +26,8 @@ public class ChallengeProgressStore
     private readonly ISerializer serializer;
     private readonly System.Random random;
     
-    public readonly UniRx.IObservable<Unit> currentChallengeUpdated = new Subject<Unit>();
-    public readonly UniRx.IObservable<Difficulty> recommendNextDifficulty = new Subject<Difficulty>();
+    public readonly IObservable<Unit> currentChallengeUpdated = new Subject<Unit>();
+    public readonly IObservable<Difficulty> recommendNextDifficulty = new Subject<Difficulty>();
     
     public ChallengeProgressStore(IFileManager fileManager, IFileSystem fileSystem, ISerializer serializer, System.Random random)
     {

@@ -21,7 +21,7 @@ public class PurchasesStore
     private ReactiveProperty<int> availableSlots = new ReactiveProperty<int>(3);
     private ReactiveProperty<bool> adsRemoved = new ReactiveProperty<bool>(false);
     
-    public UniRx.IObservable<Unit> productsUpdated = new Subject<Unit>();
+    public IObservable<Unit> productsUpdated = new Subject<Unit>();
 
     public Dictionary<string, InAppProduct> availableProducts = new Dictionary<string, InAppProduct>
     {
@@ -82,9 +82,9 @@ public class PurchasesStore
         }
     }
 
-    public UniRx.IObservable<int> availableSlotsUpdated => availableSlots;
+    public IObservable<int> availableSlotsUpdated => availableSlots;
     
-    public UniRx.IObservable<bool> removedAdsStatus => adsRemoved;    
+    public IObservable<bool> removedAdsStatus => adsRemoved;    
     
     public void Save()
     {

@@ -16,8 +16,8 @@ public class SettingsStore
     
     private UserSettings settings;
 
-    public UniRx.IObservable<PieceSet> pieceSetUpdated = new Subject<PieceSet>();
-    public UniRx.IObservable<bool> gdprConsentUpdated = new Subject<bool>();
+    public IObservable<PieceSet> pieceSetUpdated = new Subject<PieceSet>();
+    public IObservable<bool> gdprConsentUpdated = new Subject<bool>();
     
     public SettingsStore(IFileManager fileManager, IFileSystem fileSystem, ISerializer serializer)
     {

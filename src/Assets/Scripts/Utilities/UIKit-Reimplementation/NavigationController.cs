@@ -20,7 +20,7 @@ namespace BravaNex.UIKit
         public bool isStackEmpty => navigationStack.Count <= 0;
 
         public void PushScreen(Screen screen,
-                               bool animated,
+                               bool animate = true,
                                ITransitionAnimator animator = null,
                                System.Action completionHandler = null)
         {
@@ -29,13 +29,13 @@ namespace BravaNex.UIKit
             PerformTransition(from: TopScreen,
                               to: screen,
                               TransitionOperation.Push,
-                              animated,
+                              animate,
                               animator,
                               adjustStack: () => { navigationStack.Add(screen); },
                               completionHandler);
         }
 
-        public void PopScreen(bool animated, ITransitionAnimator animator = null, System.Action completionHandler = null)
+        public void PopScreen(bool animate, ITransitionAnimator animator = null, System.Action completionHandler = null)
         {
             Screen currentScreen = TopScreen;
             Screen previousToScreen = navigationStack[navigationStack.Count - 2];
@@ -43,21 +43,21 @@ namespace BravaNex.UIKit
             PerformTransition(from: currentScreen,
                               to: previousToScreen,
                               TransitionOperation.Pop,
-                              animated,
+                              animate,
                               animator,
                               adjustStack: () => { RemoveScreenFromStack(currentScreen); },
                               completionHandler);
         }
 
-        public void PopToRoot(bool animated, ITransitionAnimator animator = null, System.Action completionHandler = null)
+        public void PopToRoot(bool animate, ITransitionAnimator animator = null, System.Action completionHandler = null)
         {
             var root = navigationStack.First();
 
-            PopToScreen(root, animated, animator, completionHandler);
+            PopToScreen(root, animate, animator, completionHandler);
         }
 
         public void PopToScreen(Screen screen,
-                                bool animated,
+                                bool animate,
                                 ITransitionAnimator animator = null,
                                 System.Action completionHandler = null)
         {
@@ -67,14 +67,14 @@ namespace BravaNex.UIKit
             PerformTransition(from: TopScreen,
                               to: screen,
                               TransitionOperation.Pop,
-                              animated,
+                              animate,
                               animator,
                               adjustStack: () => { screensToRemove.ForEach(s => RemoveScreenFromStack(s)); },
                               completionHandler);
         }
 
         public void SetScreens(Screen[] screens,
-                               bool animated,
+                               bool animate,
                                ITransitionAnimator animator = null,
                                System.Action completionHandler = null)
         {
@@ -88,7 +88,7 @@ namespace BravaNex.UIKit
                 return;
             }
 
-            if (!animated || TopScreen == toScreen)
+            if (!animate || TopScreen == toScreen)
             {
                 SetScreens(screens);
                 return;

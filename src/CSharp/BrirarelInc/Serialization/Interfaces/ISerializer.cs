@@ -12,4 +12,10 @@ namespace BravaNex.DotNET
 		public class ObjectCouldNotBeDeserialized : SerializerException { public ObjectCouldNotBeDeserialized() { } };
 		public class ObjectCouldNotBeSerialized : SerializerException { public ObjectCouldNotBeSerialized() { } };
 	}
+
+	public interface ISerializer
+	{
+		T TryLoad<T>(string path) where T : class;
+		bool TrySave<T>(T data, string path) where T : class;
+	}
 }

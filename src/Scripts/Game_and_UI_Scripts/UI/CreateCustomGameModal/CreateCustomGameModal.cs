@@ -12,7 +12,7 @@ public class CreateCustomGameViewModel
     private readonly GameRepository gameRepository;
     private readonly Random random;
 
-    public Subject<UniRx.Tuple<GameModel.PlayerColor, MatchSettings>> createLocalGameInitiated = new Subject<UniRx.Tuple<GameModel.PlayerColor, MatchSettings>>();
+    public Subject<Tuple<GameModel.PlayerColor, MatchSettings>> createLocalGameInitiated = new Subject<Tuple<GameModel.PlayerColor, MatchSettings>>();
     public Subject<MatchmakingConfiguration> createOnlineGameInitiated = new Subject<MatchmakingConfiguration>();
 
     private readonly List<TimerSetting> timerSettings = new List<TimerSetting> {
@@ -32,7 +32,7 @@ public class CreateCustomGameViewModel
         this.random = random;
     }
 
-    public UniRx.IObservable<bool> isSlotAvailable
+    public IObservable<bool> isSlotAvailable
     {
         get
         {
@@ -42,7 +42,7 @@ public class CreateCustomGameViewModel
             );
         }
     }
-    public UniRx.IObservable<bool> canBuySlot
+    public IObservable<bool> canBuySlot
     {
         get
         {
@@ -67,7 +67,7 @@ public class CreateCustomGameViewModel
             case LocationScopeSetting.Local:
                 GameModel.PlayerColor playerColor = PlayerColorFromOption(playerColorSetting);
                 MatchSettings matchSettings = new MatchSettings(timerSetting, boardColoringSetting);
-                createLocalGameInitiated.OnNext(new UniRx.Tuple<GameModel.PlayerColor, MatchSettings>(playerColor, matchSettings));
+                createLocalGameInitiated.OnNext(new Tuple<GameModel.PlayerColor, MatchSettings>(playerColor, matchSettings));
                 break;
             default:
                 MatchmakingConfiguration matchmakingConfiguration = new MatchmakingConfiguration(boardColoringSetting, playerColorSetting, timerSetting, ranked);

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using UniRx;
-using BoardModel;
 using GameModel;
 using System.Linq;
 using BravaNex.DotNET;

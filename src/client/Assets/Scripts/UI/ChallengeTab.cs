@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using BravaNex.UIKit;
 using Piece = GameModel.Piece;
-using BoardModel;
 using UniRx;
 using System;
 

@@ -5,7 +5,6 @@ using GameModel;
 using UniRx;
 using BravaNex.DotNET;
 using System;
-using BoardModel;
 
 public class ChallengeView : View, ICollectionViewDataSource {
 

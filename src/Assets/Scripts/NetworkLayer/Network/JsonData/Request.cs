@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 
-public interface IRequest {}
-
 public class Request<T> : IRequest where T : IRequestData {
 	[JsonProperty("request_type")]
 	public string type { get; private set; }

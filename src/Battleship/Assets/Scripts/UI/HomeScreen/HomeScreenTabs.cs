@@ -4,6 +4,7 @@ using UniRx;
 using System;
 using BravaNex;
 using BravaNex.UIKit;
+using UIKit = BravaNex.UIKit;
 
 public class MainMenuTab : UIKit.View
 {

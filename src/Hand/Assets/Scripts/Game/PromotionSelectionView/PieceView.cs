@@ -1,4 +1,6 @@
+using System;
 using BravaNex.UIKit;
+using GameModel;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

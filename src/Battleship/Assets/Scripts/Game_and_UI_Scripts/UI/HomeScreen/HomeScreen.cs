@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UniRx;
 using BravaNex;
 using BravaNex.UIKit;
+using UIKit = BravaNex.UIKit;
 
 public class HomeScreen : UIKit.Screen
 {

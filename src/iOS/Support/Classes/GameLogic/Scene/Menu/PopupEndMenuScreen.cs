@@ -28,7 +28,7 @@ public class PopupEndMenuScreen:BravaNex.UIKit.Screen {
     GridLayoutGroup buttonsLayoutGroup;
     TextMeshProUGUI gameEndSubtext;
     
-    public UniRx.IObservable<PointerEventData> closeTapped;
+    public IObservable<PointerEventData> closeTapped;
     public Subject<Unit> closePopup=new Subject<Unit>();
     public Subject<Unit> returnToMainMenu=new Subject<Unit>();
     public Subject<Unit> resetGame=new Subject<Unit>();

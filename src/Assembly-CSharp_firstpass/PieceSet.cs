@@ -1,0 +1,5 @@
+public enum PieceSet
+{
+	Default,
+	Original
+}

@@ -1,0 +1,6 @@
+public enum PlayerColorSetting
+{
+	White,
+	Black,
+	Undefined
+}

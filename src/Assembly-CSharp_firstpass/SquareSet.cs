@@ -1,0 +1,5 @@
+public enum SquareSet
+{
+	Default,
+	Original
+}

@@ -1,0 +1,8 @@
+public enum WinSymbolType
+{
+	None,
+	Star,
+	Draw,
+	White,
+	Black
+}

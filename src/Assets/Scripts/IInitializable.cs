@@ -1,0 +1,7 @@
+namespace BravaNex.UIKit
+{
+    public interface IInitializable
+    {
+        void Initialize();
+    }
+}

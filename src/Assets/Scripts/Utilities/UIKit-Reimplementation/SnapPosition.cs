@@ -1,0 +1,4 @@
+namespace BravaNex.UIKit
+{
+    public enum SnapPosition { Left, Center, Right }
+}

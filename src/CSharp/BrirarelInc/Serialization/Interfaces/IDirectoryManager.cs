@@ -1,0 +1,7 @@
+namespace BravaNex.DotNET
+{
+	public interface IDirectoryManager
+	{
+		string[] GetFiles(string path, string searchPattern);
+	}
+}

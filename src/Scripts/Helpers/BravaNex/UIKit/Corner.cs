@@ -1,0 +1,4 @@
+namespace BravaNex.UIKit
+{
+	public enum Corner { TopLeft, TopRight, BottomLeft, BottomRight }
+}

@@ -1,0 +1,4 @@
+namespace BravaNex.UIKit
+{
+	public enum Edge { Top, Bottom, Left, Right }
+}

@@ -1,0 +1,4 @@
+namespace BravaNex.UIKit
+{
+	public enum ReferenceLine { Top, Bottom, Left, Right, CentralHorizontal, CentralVertical, Horizontal = CentralHorizontal, Vertical = CentralVertical }
+}
