@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GameModel;
 using UniRx;
 
 public class MultiplayerCommunicator {
@@ -159,7 +160,7 @@ public class MultiplayerCommunicator {
         int numNewMoves = movesReceived.Count - playedMovesCount;
         if (numNewMoves <= 0) return;
         List<GameModel.MoveTextEntry> newMoves = movesReceived.GetRange(playedMovesCount, numNewMoves);
-        gameController.PlayPGNMoves(newMoves, animated: true);
+        gameController.PlayPGNMoves(newMoves, addEmptyMoveWhenNeeded: false);
     }
 
     private void SyncTime(GameState gameState) {
@@ -180,7 +181,7 @@ public class MultiplayerCommunicator {
     private bool WasLastMoveMadeByPlayerWithColor(GameModel.PGNGame pgnGame, GameModel.PlayerColor playerColor) {
         int numMoves = pgnGame.singleMoveTextEntries.Count;
         if (numMoves == 0) return false;
-        return rules.TurnInfoForMove(move: numMoves - 1, pgnGame.boardSetup.CurrentPlayer, pgnGame.boardSetup.turnPhase).currentPlayer == playerColor;
+        return rules.TurnInfoForMove(moveIndex: numMoves - 1, pgnGame.boardSetup.CurrentPlayer, pgnGame.boardSetup.turnPhase).currentPlayer == playerColor;
     }
 
     private bool AreMovesOnBoardUpToDate() {

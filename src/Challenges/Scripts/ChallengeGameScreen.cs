@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BravaNex.DotNET;
 using BravaNex.UIKit;
+using GameModel;
 using TMPro;
 using UniRx;
 using UniRx.Triggers;

@@ -23,7 +23,7 @@ public class TabHeaderView : View
         rectTransform.AnchorTo(ReferencePoint.Top);
         backgroundColor = ThemeColor.clear;
 
-        buttonView = View.CreateUIElement<View>("ButtonView");
+        buttonView = UIObject.CreateUIElement<View>("ButtonView");
         buttonView.rectTransform.SetParent(rectTransform);
         buttonView.rectTransform.AnchorToStretchInParent();
         button = buttonView.gameObject.AddComponent<Button>();
@@ -32,7 +32,7 @@ public class TabHeaderView : View
         buttonColors.disabledColor = buttonColors.normalColor;
         button.colors = buttonColors;
 
-        buttonTextView = View.CreateUIElement<View>("ButtonTextView");
+        buttonTextView = UIObject.CreateUIElement<View>("ButtonTextView");
         buttonTextView.rectTransform.SetParent(rectTransform);
         buttonTextView.backgroundColor = ThemeColor.clear;
         buttonTextView.interactable = false;
@@ -41,13 +41,13 @@ public class TabHeaderView : View
         imageLightStripBottom = CreateGradientView("LightStripBottom");
         imageLightStripBottom.rectTransform.localScale = new Vector3(1, -1, 1);
 
-        imageButton = View.CreateUIElementWithComponent<Image>("ButtonImage");
+        imageButton = UIObject.CreateUIElementWithComponent<Image>("ButtonImage");
         imageButton.rectTransform.SetParent(buttonView.rectTransform);
         button.targetGraphic = imageButton;
 
         textColor = ThemeColor.white;
 
-        buttonText = View.CreateUIElementWithComponent<TextMeshProUGUI>("ButtonText");
+        buttonText = UIObject.CreateUIElementWithComponent<TextMeshProUGUI>("ButtonText");
         buttonText.rectTransform.SetParent(buttonTextView.rectTransform);
         buttonText.rectTransform.AnchorToStretchInParent();
         buttonText.font = Bundle.FontAssetFor(BundleFont.calibriBold);
@@ -93,7 +93,7 @@ public class TabHeaderView : View
 
     private Image CreateGradientView(string name)
     {
-        var image = View.CreateUIElementWithComponent<Image>(name);
+        var image = UIObject.CreateUIElementWithComponent<Image>(name);
         image.rectTransform.SetParent(buttonView.rectTransform);
         image.type = Image.Type.Sliced;
         image.sprite = Bundle.SpriteFor(BundleImage.curvedGradient);

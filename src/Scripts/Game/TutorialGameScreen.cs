@@ -88,14 +88,14 @@ public class TutorialGameScreen : BravaNex.UIKit.Screen
 
     protected override void AssembleView()
     {
-        var backgroundView = View.CreateUIElement<BackgroundView>("BackgroundView");
+        var backgroundView = UIObject.CreateUIElement<BackgroundView>("BackgroundView");
         backgroundView.rectTransform.SetParent(view.rectTransform);
         backgroundView.rectTransform.AnchorToStretchInParent();
 
-        boardView = View.CreateUIElement<BoardView>();
+        boardView = UIObject.CreateUIElement<BoardView>();
         boardView.rectTransform.SetParent(view.rectTransform, false);
 
-        instructionsTextView = View.CreateUIElementWithComponent<TextMeshProUGUI>("Instructions");
+        instructionsTextView = UIObject.CreateUIElementWithComponent<TextMeshProUGUI>("Instructions");
         instructionsTextView.rectTransform.SetParent(view.rectTransform);
         instructionsTextView.font = Bundle.FontAssetFor(BundleFont.calibriBold);
         instructionsTextView.enableAutoSizing = true;
@@ -104,19 +104,19 @@ public class TutorialGameScreen : BravaNex.UIKit.Screen
         instructionsTextView.alignment = TextAlignmentOptions.Midline;
         instructionsTextView.color = ThemeColor.blue;
 
-        playerReactionMoveInfoView = View.CreateUIElement<MoveInfoView>();
+        playerReactionMoveInfoView = UIObject.CreateUIElement<MoveInfoView>();
         playerReactionMoveInfoView.rectTransform.SetParent(view.rectTransform);
 
-        playerActionMoveInfoView = View.CreateUIElement<MoveInfoView>();
+        playerActionMoveInfoView = UIObject.CreateUIElement<MoveInfoView>();
         playerActionMoveInfoView.rectTransform.SetParent(view.rectTransform);
 
-        opponentReactionMoveInfoView = View.CreateUIElement<MoveInfoView>();
+        opponentReactionMoveInfoView = UIObject.CreateUIElement<MoveInfoView>();
         opponentReactionMoveInfoView.rectTransform.SetParent(view.rectTransform);
 
-        opponentActionMoveInfoView = View.CreateUIElement<MoveInfoView>();
+        opponentActionMoveInfoView = UIObject.CreateUIElement<MoveInfoView>();
         opponentActionMoveInfoView.rectTransform.SetParent(view.rectTransform);
 
-        var nextInstructionTapView = View.CreateUIElement<View>("NextInstructionTapView");
+        var nextInstructionTapView = UIObject.CreateUIElement<View>("NextInstructionTapView");
         nextInstructionTapView.rectTransform.SetParent(view.rectTransform);
         nextInstructionTapView.rectTransform.AnchorToStretchInParent();
         nextInstructionTapView.backgroundColor = ThemeColor.clear;
@@ -124,7 +124,7 @@ public class TutorialGameScreen : BravaNex.UIKit.Screen
           .AddComponent<ObservablePointerClickTrigger>();
         nextInstructionTapped = tapTrigger.OnPointerClickAsObservable();
 
-        buttonsContainer = View.CreateUIElement<View>("ButtonsContainer");
+        buttonsContainer = UIObject.CreateUIElement<View>("ButtonsContainer");
         buttonsContainer.rectTransform.SetParent(view.rectTransform);
         buttonsContainer.backgroundColor = ThemeColor.clear;
         buttonsLayoutGroup = buttonsContainer.gameObject.AddComponent<GridLayoutGroup>();
@@ -154,7 +154,7 @@ public class TutorialGameScreen : BravaNex.UIKit.Screen
 
     private Button CreateButton(RectTransform parent, string name = null)
     {
-        var buttonView = View.CreateUIElement<View>(name);
+        var buttonView = UIObject.CreateUIElement<View>(name);
         buttonView.rectTransform.SetParent(parent);
         var button = buttonView.gameObject.AddComponent<Button>();
         var buttonColors = button.colors;

@@ -121,9 +121,9 @@ public class TutorialGameViewModel
         MoveInfo moveInfo, TurnPhase turnPhase, SquareColor? color
     ) =>
       new MoveInfo(
-        moveText: string.Empty, color,
-        isPreviousMove: false, moveInfo.isNextMove,
-        isBonusMove: turnPhase == TurnPhase.Action && color.HasValue
+        text: string.Empty, color,
+        isMovePlayed: false, moveInfo.isNextMove,
+        isColorForbidden: turnPhase == TurnPhase.Action && color.HasValue
       );
 
     private void AdjustNextMoveSoItLooksLikeItWasNotPlayed(Dictionary<TurnInfo, MoveInfo> dict)

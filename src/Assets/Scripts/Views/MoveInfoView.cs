@@ -94,9 +94,9 @@ class MoveInfoView : View
       isNewEmptyMove: isNewEmptyMove);
   }
 
-  public void SetupWith(bool reaction)
+  public void SetupWith(bool isReactionMove)
   {
-    textCantPlayColor.enabled = !reaction;
+    textCantPlayColor.enabled = !isReactionMove;
   }
 
   void UpdateLayout()

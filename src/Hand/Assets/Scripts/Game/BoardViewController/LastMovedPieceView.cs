@@ -1,4 +1,5 @@
 using BravaNex.UIKit;
+using GameModel;
 using UnityEngine;
 using UnityEngine.UI;
 
