@@ -71,11 +71,13 @@ public static class Program
 		return true;
 	}
 
-	// by number from the last show, or by name among what takes a tap or drag
+	// by number from the last show, or by name among what takes a tap or drag now
 	static GameObject Element(string key)
 	{
-		if (numbered.Count == 0) Show();
-		var found = int.TryParse(key, out var n) ? numbered.ElementAtOrDefault(n - 1) : numbered.FirstOrDefault(g => g != null && g.name == key);
+		var shown = numbered;
+		if (numbered.Count == 0 || !int.TryParse(key, out var n)) { Show(); n = numbered.FindIndex(g => g.name == key) + 1; }
+		var found = numbered.ElementAtOrDefault(n - 1);
+		if (shown.Count > 0) numbered = shown;
 		return found != null && found.activeInHierarchy ? found : null;
 	}
 
@@ -97,7 +99,8 @@ public static class Program
 	{
 		var corners = new Vector3[4];
 		((RectTransform)t).GetWorldCorners(corners);
-		return new Rect(corners[0], corners[2] - corners[0]);
+		Vector3 a = corners[0], b = corners[2];
+		return new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(a.x - b.x), Math.Abs(a.y - b.y));
 	}
 
 	static bool Overlaps(Rect a, Rect b) => a.xMin < b.xMax && b.xMin < a.xMax && a.yMin < b.yMax && b.yMin < a.yMax;
@@ -124,6 +127,7 @@ public static class Program
 			if (sprite != null) text.Append($" <{sprite}>");
 			if (label != null) text.Append($" \"{label}\"");
 			if (t.GetComponent<Selectable>() is Selectable s && !s.IsInteractable()) text.Append(" (disabled)");
+			if (Math.Abs(t.lossyScale.x - 1) > .01f) text.Append($" (scaled {t.lossyScale.x:0.##})");
 			text.AppendLine();
 		}
 		foreach (Transform child in t) if (child.gameObject.activeSelf) Print(child, depth, alpha, clip, text);

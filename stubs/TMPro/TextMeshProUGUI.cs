@@ -13,7 +13,7 @@ namespace TMPro
 		public string text;
 		public TMP_FontAsset font;
 		public float fontSize = 36, fontSizeMin = 18, fontSizeMax = 72, lineSpacing;
-		public bool enableAutoSizing;
+		public bool enableAutoSizing, enableWordWrapping = true;
 		public TextAlignmentOptions alignment;
 		public Vector4 margin;
 	}

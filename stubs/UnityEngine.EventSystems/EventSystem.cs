@@ -50,8 +50,8 @@ namespace UnityEngine.EventSystems
 		static bool Inside(Transform t, Vector2 p)
 		{
 			var r = ((RectTransform)t).rect;
-			Vector2 min = t.TransformPoint(r.min), max = t.TransformPoint(r.max);
-			return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y;
+			Vector2 a = t.TransformPoint(r.min), b = t.TransformPoint(r.max);
+			return p.x >= Math.Min(a.x, b.x) && p.x <= Math.Max(a.x, b.x) && p.y >= Math.Min(a.y, b.y) && p.y <= Math.Max(a.y, b.y);
 		}
 
 		// the front-most graphic that takes rays at a screen point: under an enabled canvas with an enabled raycaster,

@@ -1,8 +1,9 @@
 // Stand-in for Unity's UI layout: the layout interfaces, LayoutGroup, VerticalLayoutGroup, GridLayoutGroup, ContentSizeFitter,
-// LayoutElement, and the pass that lays out every root canvas each frame (sizes children first, then places parents first).
+// LayoutElement, and the pass that lays out each frame what changed (sizes children first, then places parents first).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -58,11 +59,12 @@ namespace UnityEngine.UI
 			foreach (var canvas in GameObject.all.Where(g => g.transform.parent == null && g.activeInHierarchy).Select(g => g.GetComponent<Canvas>()).Where(c => c != null).ToList())
 			{
 				canvas.Drive();
-				for (int axis = 0; axis < 2; axis++)
-				{
-					Calculate(canvas.transform, axis);
-					Control(canvas.transform, axis);
-				}
+				Calculate(canvas.transform, 0);
+				var dirty = new List<Transform>();
+				Track(canvas.transform, dirty);
+				foreach (var root in dirty.Distinct().ToList()) Control(root, 0);
+				Calculate(canvas.transform, 1);
+				foreach (var root in dirty.Distinct().ToList()) Control(root, 1);
 			}
 		}
 
@@ -75,11 +77,45 @@ namespace UnityEngine.UI
 				if (axis == 0) e.CalculateLayoutInputHorizontal(); else e.CalculateLayoutInputVertical();
 		}
 
+		// As Unity lays out only what changed, a layout controller is run again when what it works from changed since the
+		// last frame: its rect's size, its enabled state and settings, its own and its children's sizes and the children
+		// themselves. It is run with the controllers above it that lay it out and those below that it lays out.
+		static void Track(Transform t, List<Transform> dirty)
+		{
+			var controllers = t.GetComponents<ILayoutController>();
+			if (controllers.Length > 0)
+			{
+				var key = new HashCode();
+				key.Add(((RectTransform)t).rect.size);
+				foreach (var c in controllers)
+				{
+					key.Add(On(c));
+					foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) key.Add(f.GetValue(c));
+				}
+				foreach (var c in new[] { t }.Concat(t.children))
+				{
+					key.Add(c);
+					key.Add(c.gameObject.activeSelf);
+					key.Add(((RectTransform)c).rect.size);
+					for (int i = 0; i < 6; i++) key.Add(Size((RectTransform)c, i % 2, i / 2));
+				}
+				if (key.ToHashCode() != t.layoutKey)
+				{
+					t.layoutKey = key.ToHashCode();
+					var root = t;
+					while (root.parent != null && root.parent.GetComponents<ILayoutGroup>().Any(On)) root = root.parent;
+					dirty.Add(root);
+				}
+			}
+			foreach (var c in Children(t)) Track(c, dirty);
+		}
+
 		static void Control(Transform t, int axis)
 		{
-			foreach (var c in t.GetComponents<ILayoutController>().Where(On).OrderBy(c => c is ILayoutSelfController ? 0 : 1))
+			var controllers = t.GetComponents<ILayoutController>().Where(On).OrderBy(c => c is ILayoutSelfController ? 0 : 1).ToList();
+			foreach (var c in controllers)
 				if (axis == 0) c.SetLayoutHorizontal(); else c.SetLayoutVertical();
-			foreach (var c in Children(t)) Control(c, axis);
+			if (controllers.Count > 0) foreach (var c in Children(t)) Control(c, axis);
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's ScrollRect: dragging moves the content (clamped, elastic or free), normalizedPosition maps to the
-// content's place in the viewport, changes are announced once a frame and shown on the scrollbars.
+// content's place in the viewport, changes are announced once a frame and shown on the scrollbars, hidden when not needed.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -96,6 +96,9 @@ namespace UnityEngine.UI
 			if (dragging && dt > 0) velocity = Vector2.Lerp(velocity, (content.anchoredPosition - previous) / dt, dt * 10);
 			else velocity = Vector2.zero;
 			if (!dragging && movementType == MovementType.Elastic) content.anchoredPosition += Offset() * Mathf.Min(1, dt / elasticity);
+			Rect c = ContentBounds(), v = view.rect;
+			horizontalScrollbar?.gameObject.SetActive(c.width > v.width + .01f);
+			verticalScrollbar?.gameObject.SetActive(c.height > v.height + .01f);
 			if (content.anchoredPosition == previous) return;
 			previous = content.anchoredPosition;
 			var n = normalizedPosition;

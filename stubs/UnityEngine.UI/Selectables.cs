@@ -17,6 +17,8 @@ namespace UnityEngine.UI
 		public Transition transition = Transition.ColorTint;
 		public ColorBlock colors = new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, selectedColor = Color.white, disabledColor = Color.white, colorMultiplier = 1, fadeDuration = .1f };
 		public Graphic targetGraphic;
+		public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
+		protected override void Awake() { if (targetGraphic == null) targetGraphic = GetComponent<Graphic>(); }
 
 		// interactable itself and by every canvas group above it, up to one that ignores its parents
 		public bool IsInteractable()

@@ -11,6 +11,7 @@ namespace UnityEngine
 		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color white => new Color(1, 1, 1);
 		public static Color black => new Color(0, 0, 0);
+		public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
 		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
 		public static bool operator !=(Color x, Color y) => !(x == y);
 		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);

@@ -37,8 +37,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
 		{
-			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var t in new[] { r.m_Type0, r.m_Type1 }.Where(t => t != null && GetComponent(t) == null)) AddComponent(t);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			if (c is Transform tr)

@@ -39,7 +39,6 @@ namespace UnityEngine
 	public struct Bounds : IEquatable<Bounds>
 	{
 		public Vector3 center, extents;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
 		public bool Equals(Bounds o) => center == o.center && extents == o.extents;
 		public override bool Equals(object o) => o is Bounds b && Equals(b);
 		public override int GetHashCode() => HashCode.Combine(center, extents);

@@ -1,4 +1,5 @@
 // Stand-in for Unity's Transform: parent, children, sibling order, local position and scale, point conversion.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,10 +9,11 @@ namespace UnityEngine
 	public class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> children = new List<Transform>();
+		internal int layoutKey;
 		Transform _parent;
 		Vector3 _localPosition;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localEulerAngles;
 
 		public virtual Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
 		public Transform parent { get => _parent; set => SetParent(value); }
@@ -36,9 +38,26 @@ namespace UnityEngine
 			get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
 			set => localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
 		}
-		public Vector3 TransformPoint(Vector3 p) => position + Mul(lossyScale, p);
-		public Vector3 InverseTransformPoint(Vector3 p) { var s = lossyScale; var d = p - position; return new Vector3(d.x / s.x, d.y / s.y, d.z / s.z); }
+		public void Rotate(Vector3 eulers) => localEulerAngles += eulers;
+
+		// scaled, turned about z by localEulerAngles.z, moved; then the same for each parent
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			var local = localPosition + Turn(Mul(localScale, p), localEulerAngles.z);
+			return _parent == null ? local : _parent.TransformPoint(local);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			var d = Turn((_parent == null ? p : _parent.InverseTransformPoint(p)) - localPosition, -localEulerAngles.z);
+			return new Vector3(d.x / localScale.x, d.y / localScale.y, d.z / localScale.z);
+		}
 		static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+		static Vector3 Turn(Vector3 v, float degrees)
+		{
+			if (degrees % 360 == 0) return v;
+			double r = degrees * Math.PI / 180, c = Math.Round(Math.Cos(r), 6), s = Math.Round(Math.Sin(r), 6);
+			return new Vector3((float)(v.x * c - v.y * s), (float)(v.x * s + v.y * c), v.z);
+		}
 
 		public void SetParent(Transform p, bool worldPositionStays = true)
 		{

@@ -18,7 +18,7 @@ public static class ScrollView
         viewport.AddComponent<Image>();
         viewport.AddComponent<Mask>().showMaskGraphic = false;
         scrollRect.viewport = (RectTransform)viewport.transform;
-        scrollRect.content = (RectTransform)Element("Content", viewport.transform, new Vector2(0, 1), Vector2.one, new Vector2(0, 1), new Vector2(0, 300)).transform;
+        scrollRect.content = (RectTransform)Element("Content", viewport.transform, new Vector2(0, 1), Vector2.one, new Vector2(0, 1), Vector2.zero).transform;
         scrollRect.horizontalScrollbar = AddScrollbar("Scrollbar Horizontal", scrollView.transform, Vector2.zero, new Vector2(1, 0), Vector2.zero, new Vector2(0, 20));
         scrollRect.verticalScrollbar = AddScrollbar("Scrollbar Vertical", scrollView.transform, new Vector2(1, 0), Vector2.one, Vector2.one, new Vector2(20, 0));
         return scrollView;

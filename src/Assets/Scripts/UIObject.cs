@@ -13,16 +13,16 @@ namespace BravaNex.UIKit
             return newUIElement;
         }
 
-        public static T CreateUIElementWithComponent<T>(string objectName = null) where T : Behaviour
+        public static T CreateUIElementWithComponent<T>(string name = null) where T : Behaviour
         {
-            var uiElement = CreateUIElement<UIElement>(objectName ?? typeof(T).Name);
+            var uiElement = CreateUIElement<UIElement>(name ?? typeof(T).Name);
             var component = uiElement.gameObject.AddComponent<T>();
             return component;
         }
 
-        public static T CreateUIElement<T>(string objectName = null) where T : UIElement
+        public static T CreateUIElement<T>(string name = null) where T : UIElement
         {
-            var uiElement = CreateWithComponent<T>(objectName ?? typeof(T).Name);
+            var uiElement = CreateWithComponent<T>(name ?? typeof(T).Name);
             Initialize(uiElement);
             return uiElement;
         }

@@ -334,7 +334,7 @@ class LocalGameScreen : BravaNex.UIKit.Screen
         if (mailButton.gameObject.activeSelf)
         {
             mailButton.image.rectTransform.SetDimensionValues(new Vector2(159, 158));
-            mailButton.image.rectTransform.AnchorTo(ReferencePoint.TopRight, new Vector2(-15, -22), shouldAdjustPivot: true);
+            mailButton.image.rectTransform.AnchorTo(ReferencePoint.TopRight, new Vector2(-15, -22), adjustPivot: true);
         }
 
         var mainArea = boardView.rectTransform.parent as RectTransform;

@@ -102,14 +102,14 @@ class MoveInfoView : View
   void UpdateLayout()
   {
     squareColorFillView.rectTransform.AnchorTo(ReferencePoint.Right, new Vector2(-20, 0));
-    squareColorFillView.rectTransform.MatchDimensionWithParent(Dimension.Height, padding: -30);
-    squareColorFillView.rectTransform.MatchDimension(Dimension.Width, to: Dimension.Height, toRect: squareColorFillView.rectTransform);
-    squareColorOutlineView.rectTransform.MatchDimension(Dimension.Width, to: Dimension.Width, toRect: squareColorFillView.rectTransform);
-    squareColorOutlineView.rectTransform.MatchDimension(Dimension.Height, to: Dimension.Height, toRect: squareColorFillView.rectTransform);
+    squareColorFillView.rectTransform.MatchDimensionWithParent(Dimension.Height, offset: -30);
+    squareColorFillView.rectTransform.MatchDimension(Dimension.Width, toDimension: Dimension.Height, ofRectTransform: squareColorFillView.rectTransform);
+    squareColorOutlineView.rectTransform.MatchDimension(Dimension.Width, toDimension: Dimension.Width, ofRectTransform: squareColorFillView.rectTransform);
+    squareColorOutlineView.rectTransform.MatchDimension(Dimension.Height, toDimension: Dimension.Height, ofRectTransform: squareColorFillView.rectTransform);
     squareColorOutlineView.rectTransform.SetOffset(ReferencePoint.Center, ReferencePoint.Center, squareColorFillView.rectTransform, Vector2.zero);
 
     textView.rectTransform.MatchDimensionWithParent(Dimension.Width, multiplier: 0.6f);
-    textView.rectTransform.MatchDimension(Dimension.Height, to: Dimension.Height, toRect: squareColorFillView.rectTransform);
+    textView.rectTransform.MatchDimension(Dimension.Height, toDimension: Dimension.Height, ofRectTransform: squareColorFillView.rectTransform);
     textView.rectTransform.AnchorTo(ReferencePoint.Left, new Vector2(20, 0));
 
     int fontSize = 38;

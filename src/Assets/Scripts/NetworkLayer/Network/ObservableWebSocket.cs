@@ -60,11 +60,11 @@ public class ObservableWebSocket : IWebSocket {
 	}
 
 	public void ConnectAsync() {
-		socket.ConnectAsync();
+		System.Threading.Tasks.Task.Run(() => socket.Connect());
 	}
 
 	public void CloseAsync() {
-		socket.CloseAsync();
+		System.Threading.Tasks.Task.Run(() => socket.Close());
 	}
 
 	public IObservable<bool> SendAsync(byte[] data) {
@@ -75,7 +75,7 @@ public class ObservableWebSocket : IWebSocket {
 			};
 
 			try {
-				socket.SendAsync(data, success);
+				System.Threading.Tasks.Task.Run(() => { socket.Send(data); success(socket.ReadyState == WebSocketState.Open); });
 			} catch (Exception exception) {
 				observer.OnError(exception);
 			}

@@ -25,7 +25,7 @@ namespace BravaNex.UIKit
 			ReferencePoint fromReferencePoint,
 			ReferencePoint toReferencePoint,
 			RectTransform ofRectTransform,
-			Vector2 toOffset) {
+			Vector2 toOffset = default) {
 			var canvas = UICanvas.instance.rectTransform;
 			var pointToReferenceInRect = ofRectTransform.LocalPositionForNormalizedPoint(
 				toReferencePoint.NormalizedPosition());

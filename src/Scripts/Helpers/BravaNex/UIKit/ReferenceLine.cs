@@ -1,4 +1,4 @@
 namespace BravaNex.UIKit
 {
-	public enum ReferenceLine { Top, Bottom, Left, Right, CentralHorizontal, CentralVertical, Horizontal = CentralHorizontal, Vertical = CentralVertical }
+	public enum ReferenceLine { Top, Bottom, Left, Right, CentralHorizontal, CentralVertical, Horizontal = Left, Vertical = Top }
 }
