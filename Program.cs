@@ -28,6 +28,7 @@ public static class Program
 		canvas.AddComponent<GraphicRaycaster>();
 		canvas.AddComponent<UICanvas>();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
+		new GameObject("Initializer").AddComponent<Initializer>();
 	}
 
 	public static void Main()
@@ -71,14 +72,11 @@ public static class Program
 		return true;
 	}
 
-	// by number from the last show, or by name among what takes a tap or drag now
+	// by number as show gives it now, or by name among what takes a tap or drag
 	static GameObject Element(string key)
 	{
-		var shown = numbered;
-		if (numbered.Count == 0 || !int.TryParse(key, out var n)) { Show(); n = numbered.FindIndex(g => g.name == key) + 1; }
-		var found = numbered.ElementAtOrDefault(n - 1);
-		if (shown.Count > 0) numbered = shown;
-		return found != null && found.activeInHierarchy ? found : null;
+		Show();
+		return int.TryParse(key, out var n) ? numbered.ElementAtOrDefault(n - 1) : numbered.FirstOrDefault(g => g.name == key);
 	}
 
 	// the front screen (the last canvas drawn under the root canvas) as a tree of its visible elements with their texts and
@@ -103,7 +101,7 @@ public static class Program
 		return new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(a.x - b.x), Math.Abs(a.y - b.y));
 	}
 
-	static bool Overlaps(Rect a, Rect b) => a.xMin < b.xMax && b.xMin < a.xMax && a.yMin < b.yMax && b.yMin < a.yMax;
+	static bool Overlaps(Rect a, Rect b) => b.width > 0 && b.height > 0 && a.xMin < b.xMax && b.xMin < a.xMax && a.yMin < b.yMax && b.yMin < a.yMax;
 
 	static void Print(Transform t, int depth, float alpha, Rect clip, StringBuilder text)
 	{
@@ -125,9 +123,12 @@ public static class Program
 			if (takes) numbered.Add(t.gameObject);
 			text.Append(new string(' ', 2 * depth++)).Append(takes ? $"[{numbered.Count}] " : "").Append(t.name);
 			if (sprite != null) text.Append($" <{sprite}>");
+			Color32 tint = graphic?.color ?? Color.white;
+			if (sprite != null && tint.r + tint.g + tint.b < 765) text.Append($" #{tint.r:X2}{tint.g:X2}{tint.b:X2}");
 			if (label != null) text.Append($" \"{label}\"");
 			if (t.GetComponent<Selectable>() is Selectable s && !s.IsInteractable()) text.Append(" (disabled)");
-			if (Math.Abs(t.lossyScale.x - 1) > .01f) text.Append($" (scaled {t.lossyScale.x:0.##})");
+			if (t.lossyScale.x < 0) text.Append(" (mirrored)");
+			if (Math.Abs(Math.Abs(t.lossyScale.x) - 1) > .01f) text.Append($" (scaled {Math.Abs(t.lossyScale.x):0.##})");
 			text.AppendLine();
 		}
 		foreach (Transform child in t) if (child.gameObject.activeSelf) Print(child, depth, alpha, clip, text);

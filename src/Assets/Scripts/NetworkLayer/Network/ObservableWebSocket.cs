@@ -92,5 +92,6 @@ public class ObservableWebSocket : IWebSocket {
 
 	public ObservableWebSocket(string url) {
 		socket = new WebSocket(url);
+		socket.Log.Output = (data, file) => Console.Error.WriteLine(data);
 	}
 }
