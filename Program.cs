@@ -50,7 +50,7 @@ public static class Program
 		EngineLoop.Quit();
 	}
 
-	static bool Run(string command, double now, ref double waitUntil)
+	public static bool Run(string command, double now, ref double waitUntil)
 	{
 		var words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		var number = NumberStyles.Float;

@@ -22,7 +22,6 @@ public class StartTests
 	static void Start()
 	{
 		Program.CreateScene();
-		if (!UnityEngine.Object.FindObjectOfType<Initializer>()) new GameObject("Initializer").AddComponent<Initializer>();
 	}
 
 	[Fact]
