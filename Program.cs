@@ -115,9 +115,8 @@ public static class Program
 		var seen = graphic != null && graphic.enabled && graphic.color.a > 0;
 		var label = seen ? (graphic as TextMeshProUGUI)?.text ?? (graphic as Text)?.text : null;
 		var sprite = seen ? (graphic as Image)?.sprite?.name : null;
-		var hit = EventSystem.Raycast(EventSystem.Centre(t.gameObject));
 		var takes = t.GetComponents<IEventSystemHandler>().Any(h => h is IPointerDownHandler || h is IPointerClickHandler || h is IBeginDragHandler)
-			&& Within(hit?.transform, t);
+			&& Within(EventSystem.Raycast(EventSystem.Centre(t.gameObject))?.transform, t);
 		if (takes || label != null || sprite != null)
 		{
 			if (takes) numbered.Add(t.gameObject);
@@ -125,6 +124,7 @@ public static class Program
 			if (sprite != null) text.Append($" <{sprite}>");
 			Color32 tint = graphic?.color ?? Color.white;
 			if (sprite != null && tint.r + tint.g + tint.b < 765) text.Append($" #{tint.r:X2}{tint.g:X2}{tint.b:X2}");
+			if (sprite != null && tint.a < 255) text.Append(" (faded)");
 			if (label != null) text.Append($" \"{label}\"");
 			if (t.GetComponent<Selectable>() is Selectable s && !s.IsInteractable()) text.Append(" (disabled)");
 			if (t.lossyScale.x < 0) text.Append(" (mirrored)");

@@ -14,6 +14,7 @@ static class Player
 	{
 		Environment.SetEnvironmentVariable("COLOURCHESS_DATA", data ?? Path.Combine(Path.GetTempPath(), "colourchess-test-" + Guid.NewGuid()));
 		Console.SetOut(output = new StringWriter());
+		Application.isQuitting = false;
 		Program.CreateScene();
 		Wait(4);
 		return Environment.GetEnvironmentVariable("COLOURCHESS_DATA");
@@ -33,10 +34,10 @@ static class Player
 		return Program.Show();
 	}
 
-	// the number that show gives the element that takes a tap for this text: the text's own line or the nearest above it
-	public static string Number(string text)
+	// the number that show gives (or gave: screen) the element that takes a tap for this text: the text's own line or the nearest above it
+	public static string Number(string text, string screen = null)
 	{
-		var lines = Program.Show().Split('\n');
+		var lines = (screen ?? Program.Show()).Split('\n');
 		var at = Array.FindIndex(lines, line => line.Contains(text));
 		if (at < 0) throw new Exception($"no \"{text}\" in:\n" + string.Join("\n", lines));
 		return lines.Take(at + 1).Reverse().Select(line => Regex.Match(line, @"\[(\d+)\]")).First(m => m.Success).Groups[1].Value;

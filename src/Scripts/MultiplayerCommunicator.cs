@@ -160,7 +160,7 @@ public class MultiplayerCommunicator {
         int numNewMoves = movesReceived.Count - playedMovesCount;
         if (numNewMoves <= 0) return;
         List<GameModel.MoveTextEntry> newMoves = movesReceived.GetRange(playedMovesCount, numNewMoves);
-        gameController.PlayPGNMoves(newMoves, addEmptyMoveWhenNeeded: false);
+        gameController.PlayPGNMoves(newMoves, addEmptyMoveWhenNeeded: true);
     }
 
     private void SyncTime(GameState gameState) {

@@ -50,7 +50,8 @@ namespace GameServerStandIn
 
 		public void Stop() => socket.Stop();
 
-		static double Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
+		public double secondsAhead; // how far the server's clock runs ahead (a test lets time pass)
+		double Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0 + secondsAhead;
 
 		static byte[] Message(string status, string type, string requestId, object data) =>
 			GZipStream.CompressBuffer(Encoding.UTF8.GetBytes(new JObject { ["status"] = status, ["response_type"] = type, ["request_id"] = requestId,

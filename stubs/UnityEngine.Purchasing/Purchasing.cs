@@ -1,5 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store that initializes with the products its ConfigurationBuilder
-// defines and answers every purchase unpaid (failed), unless a test's own call sets `paying`; restore replays what was paid.
+// defines (on the next frame) and answers every purchase unpaid (failed), unless a test's own call sets `paying`; restore replays what was paid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,8 +60,11 @@ namespace UnityEngine.Purchasing
 			var store = new Store { listener = listener, products = new ProductCollection { all = builder.ids.Select(id => new Product {
 				definition = new ProductDefinition { id = id, storeSpecificId = id },
 				metadata = new ProductMetadata { localizedDescription = id, localizedPriceString = "$0.99" } }).ToArray() } };
-			listener.OnInitialized(store, store);
+			new GameObject("Store").AddComponent<Connecting>().done = () => listener.OnInitialized(store, store);
 		}
+
+		// the store answers on a later frame, as a real one does
+		class Connecting : MonoBehaviour { internal Action done; void Start() { done(); Destroy(gameObject); } }
 
 		class Store : IStoreController, IExtensionProvider, IAppleExtensions
 		{

@@ -22,7 +22,7 @@ namespace UnityEngine
 			}
 		}
 		public static bool isPlaying => true;
-		public static bool isQuitting { get; private set; }
+		public static bool isQuitting { get; internal set; }
 		public static RuntimePlatform platform =>
 			RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer :
 			RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer : RuntimePlatform.LinuxPlayer;

@@ -46,7 +46,6 @@ public class ChallengeGameScreen : BravaNex.UIKit.Screen {
 		previousMoveButton.OnClickAsObservable().Subscribe(_ => viewModel.PreviousMoveTapped()).AddTo(view);
 		nextMoveButton.OnClickAsObservable().Merge(nextMoveTapped.AsUnitObservable()).Subscribe(_ => viewModel.NextMoveTapped()).AddTo(view);
 
-		viewModel.canMovePieces.Subscribe(canMove => nextMoveTapView.gameObject.SetActive(!canMove)).AddTo(view);
 		viewModel.isLastMoveCorrect.Subscribe(isCorrect => SetWrongMoveVisible(!isCorrect)).AddTo(view);
 		viewModel.nextChallengeTapped.Subscribe(_ => PrepareChallenge()).AddTo(view);
 		viewModel.displayChallengeCompletedMessage.Subscribe(_ => SetChallengeCompletedVisible()).AddTo(view);
@@ -74,7 +73,7 @@ public class ChallengeGameScreen : BravaNex.UIKit.Screen {
 		SetUpBoard(viewModel.boardViewModel as BoardViewModel, viewModel.isPlayerBlack, viewModel.playerColor.Opposite());
 		SetDescriptionText(viewModel.description);
 		SetWrongMoveVisible(false);
-		nextMoveTapView.gameObject.SetActive(false);
+		viewModel.canMovePieces.Subscribe(canMove => nextMoveTapView.gameObject.SetActive(!canMove)).AddTo(view);
 		viewModel.lastMoveInfo.Subscribe(moveInfo => {
 			playerReactionMoveInfoView.UpdateWith(moveInfo.Item1);
 			playerActionMoveInfoView.UpdateWith(moveInfo.Item2);

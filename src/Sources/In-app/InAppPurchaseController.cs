@@ -4,8 +4,8 @@ using UnityEngine.Purchasing;
 
 public class InAppPurchaseController : IStoreListener
 {
-	private static IStoreController inAppStoreController;
-	private static IExtensionProvider inAppStoreExtensionProvider;
+	private IStoreController inAppStoreController;
+	private IExtensionProvider inAppStoreExtensionProvider;
 
 	public static string kProductIDSlots6 = "slots_6";
 	public static string kProductIDSlots10 = "slots_10";
@@ -154,6 +154,7 @@ public class InAppPurchaseController : IStoreListener
 		{
 			LoggingService.provider.Log(string.Format("ProcessPurchase: FAIL. Unrecognized product: '{0}'", args.purchasedProduct.definition.id));
 		}
+		purchaseStore.Save();
 
 		return PurchaseProcessingResult.Complete;
 	}

@@ -112,6 +112,8 @@ public class PurchasesStore
         {
             throw new PurchaseStoreException.CouldNotLoadExistingPurchasesFile();
         }
+        availableSlots.Value = purchases.unlocked10Slots ? 10 : purchases.unlocked6Slots ? 6 : 3;
+        adsRemoved.Value = purchases.removedAds;
     }
 
     public void LoadProducts(Product[] products)
