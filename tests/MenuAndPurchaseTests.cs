@@ -168,13 +168,12 @@ public class MenuAndPurchaseTests
 		Assert.True(DateTime.UtcNow - timings.TimeOfLastAdDisplayed(AdLocation.AfterMoveInCorrespondenceMatch) < TimeSpan.FromMinutes(1));
 	}
 
-	static string NewData() { var data = Path.Combine(Path.GetTempPath(), "colourchess-test-" + Guid.NewGuid()); Environment.SetEnvironmentVariable("COLOURCHESS_DATA", data); return data; }
 	static int Slots(PurchasesStore store) { int n = 0; store.availableSlotsUpdated.Subscribe(v => n = v); return n; }
 
 	[Fact]
 	public void AdsKeepTheirIntervalsPerPlaceAreRecordedAndStopOnceRemoved()
 	{
-		NewData();
+		Player.NewData();
 		var output = new StringWriter();
 		Console.SetOut(output);
 		var settings = new SettingsStore(new FileManager(), new FileSystem(), Serializer());
@@ -209,7 +208,7 @@ public class MenuAndPurchaseTests
 		UnityPurchasing.paying = true;
 		try
 		{
-			NewData();
+			Player.NewData();
 			var store = Purchases();
 			var controller = new InAppPurchaseController(store);
 			var offers = new IAPScreenViewModel(controller, store);
@@ -228,7 +227,7 @@ public class MenuAndPurchaseTests
 			Assert.True(saved.unlocked6Slots && saved.unlocked10Slots && saved.removedAds);
 			Assert.Equal(10, Slots(saved));
 
-			NewData();
+			Player.NewData();
 			store = Purchases();
 			offers = new IAPScreenViewModel(new InAppPurchaseController(store), store);
 			EngineLoop.Step(0.02f);

@@ -12,13 +12,16 @@ static class Player
 	// a new start of the game on the data folder given (a new one when null: a first start on a new device)
 	public static string Start(string data = null)
 	{
-		Environment.SetEnvironmentVariable("COLOURCHESS_DATA", data ?? Path.Combine(Path.GetTempPath(), "colourchess-test-" + Guid.NewGuid()));
+		Environment.SetEnvironmentVariable("COLOURCHESS_DATA", data ?? NewData());
 		Console.SetOut(output = new StringWriter());
 		Application.isQuitting = false;
 		Program.CreateScene();
 		Wait(4);
 		return Environment.GetEnvironmentVariable("COLOURCHESS_DATA");
 	}
+
+	// a new data folder, a new device
+	public static string NewData() { var data = Path.Combine(Path.GetTempPath(), "colourchess-test-" + Guid.NewGuid()); Environment.SetEnvironmentVariable("COLOURCHESS_DATA", data); return data; }
 
 	public static void Wait(float seconds) { for (float t = 0; t < seconds; t += 0.02f) EngineLoop.Step(0.02f); }
 

@@ -9,13 +9,11 @@ using Xunit;
 
 public class StartTests
 {
-	static void Frames(float seconds) { for (float t = 0; t < seconds; t += 0.02f) EngineLoop.Step(0.02f); }
-
 	static void Tap(string text)
 	{
 		var header = UnityEngine.Object.FindObjectsOfType<TabHeaderView>().First(h => h.GetComponentsInChildren<TextMeshProUGUI>().Any(label => label.text == text));
 		Assert.True(EventSystem.current.Tap(header.GetComponentInChildren<Button>().gameObject));
-		Frames(1);
+		Player.Wait(1);
 	}
 
 	// the scene as Program builds it, with the Initializer that Unity's scene held
@@ -27,13 +25,13 @@ public class StartTests
 	[Fact]
 	public void FirstStartAsksForConsentThenShowsHomeWhoseTabsOpenAndCloseAndTheNextStartGoesHomeWhereEscapeQuits()
 	{
-		Environment.SetEnvironmentVariable("COLOURCHESS_DATA", Path.Combine(Path.GetTempPath(), "colourchess-start-" + Guid.NewGuid()));
+		Player.NewData();
 		var output = new StringWriter();
 		Console.SetOut(output);
 		Start();
-		Frames(0.1f);
+		Player.Wait(0.1f);
 		Assert.Contains("GameLogo", Program.Show());
-		Frames(4);
+		Player.Wait(4);
 		Assert.Contains("GDPR and Privacy", Program.Show());
 		Tap("Read more");
 		Assert.Contains("Open URL: https://docs.example/privacy-policy", output.ToString());
@@ -44,11 +42,11 @@ public class StartTests
 		Assert.DoesNotContain("AcceptButton", Program.Show());
 
 		Start();
-		Frames(4);
+		Player.Wait(4);
 		Assert.DoesNotContain("GDPR", Program.Show());
 		Assert.Contains("Create game", Program.Show());
 		Input.PressKey(KeyCode.Escape);
-		Frames(0.1f);
+		Player.Wait(0.1f);
 		Assert.True(Application.isQuitting);
 	}
 }

@@ -23,14 +23,12 @@ public class UIKitTests
 		public override void ViewDidResignFront() => calls.Add("resign");
 	}
 
-	static void Frames(float seconds) { for (float t = 0; t < seconds; t += 0.02f) EngineLoop.Step(0.02f); }
-
 	static NavigationController Navigation(params Screen[] screens)
 	{
 		Program.CreateScene();
 		var navigation = new UINavigation(UICanvas.instance).navigationController;
 		navigation.SetScreens(screens, animate: false);
-		Frames(0.1f);
+		Player.Wait(0.1f);
 		return navigation;
 	}
 
@@ -50,7 +48,7 @@ public class UIKitTests
 		navigation.PushScreen(popup);
 		Assert.Equal(0, popup.view.canvasGroup.alpha);
 		Assert.False(popup.interactable);
-		Frames(0.5f);
+		Player.Wait(0.5f);
 		Assert.Equal(1, popup.view.canvasGroup.alpha);
 		Assert.True(popup.interactable);
 		Assert.Equal(new[] { "will front", "front", "will resign", "resign" }, home.calls);
@@ -58,7 +56,7 @@ public class UIKitTests
 		Assert.Same(popup, navigation.TopScreen);
 
 		navigation.PopScreen(animate: true);
-		Frames(0.5f);
+		Player.Wait(0.5f);
 		Assert.Equal(new[] { "will front", "front", "will resign", "resign", "will front", "front" }, home.calls);
 		Assert.Equal("resign", popup.calls[^1]);
 		Assert.Same(home, navigation.TopScreen);
@@ -72,10 +70,10 @@ public class UIKitTests
 		Navigation(loading);
 		var done = false;
 		loading.Animate(() => done = true);
-		Frames(1.2f);
+		Player.Wait(1.2f);
 		Assert.All(loading.view.GetComponentsInChildren<Image>(), image => Assert.True(image.color.a > 0.99f || image.sprite == null));
 		Assert.False(done);
-		Frames(1.5f);
+		Player.Wait(1.5f);
 		Assert.True(done);
 		Assert.Equal(0, loading.view.GetComponentInChildren<BackgroundView>().canvasGroup.alpha);
 	}
@@ -95,7 +93,7 @@ public class UIKitTests
 		int clicks = 0, downs = 0;
 		button.OnClickAsObservable().Subscribe(_ => clicks++);
 		square.gameObject.AddComponent<ObservablePointerDownTrigger>().OnPointerDownAsObservable().Subscribe(_ => downs++);
-		Frames(0.1f);
+		Player.Wait(0.1f);
 
 		Assert.True(EventSystem.current.Tap(button.gameObject));
 		Assert.True(EventSystem.current.Tap(square.gameObject));
@@ -128,12 +126,12 @@ public class UIKitTests
 		picker.layoutController = new FocusedCollectionViewLayoutController();
 		picker.dataSource = new Options();
 		picker.ReloadData();
-		Frames(0.1f);
+		Player.Wait(0.1f);
 		picker.SetFocusToElement(0);
-		Frames(0.1f);
+		Player.Wait(0.1f);
 
 		Assert.True(EventSystem.current.Drag(picker.GetComponentInChildren<ScrollRect>().gameObject, new Vector2(-230, 0)));
-		Frames(1f);
+		Player.Wait(1f);
 		Assert.Equal(0.5f, picker.normalizedPosition.x, 3);
 		Assert.Equal(2, picker.GetIndexOfElementInFocus());
 	}
