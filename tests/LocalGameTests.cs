@@ -160,4 +160,17 @@ public class LocalGameTests
 		Assert.Contains("Pawn_Fill", At("d5", game));
 		Assert.Contains("d5", Texts(game, "MoveText"));
 	}
+
+	[Fact]
+	public void ALocalGameOpenedAgainFromActiveMatchesInTheSameRunTakesMovesByTapAndDrag()
+	{
+		Open(Saved(""));
+		Player.Tap("<MenuButton>");
+		Player.Tap("Main menu");
+		Player.Tap("ActiveMatchCell");
+		Assert.Contains("Pawn_Fill", At("d5", Move("d7", "d5")));
+		var dragged = Player.Do($"drag {Player.Number(Square("e5"))} -92.5 92.5");
+		Assert.Contains("Pawn_Fill", At("d6", dragged));
+		Assert.Contains("exd6e.p.", Texts(dragged, "MoveText"));
+	}
 }

@@ -72,7 +72,7 @@ namespace UnityEngine
 		{
 			if (destroyed) return;
 			if (activeInHierarchy) EngineLoop.Activate(this, false);
-			foreach (var t in transform.SelfAndDescendants(true).Reverse().ToList())
+			foreach (var t in transform.SelfAndDescendants(true).ToList())
 			{
 				foreach (var c in t.gameObject.components.ToList()) c.DestroyNow();
 				t.gameObject.destroyed = true;
