@@ -1,6 +1,7 @@
 using System;
 using BravaNex.DotNET;
 using System.Linq;
+using System.Globalization;
 
 public class TimingsStore
 {
@@ -11,8 +12,8 @@ public class TimingsStore
     {
         get
         {
-            var timeOfLastAdDisplayedAfterChallenge = Convert.ToDateTime(timings.timeOfLastAdDisplayedAfterChallenge);
-            var timeOfLastAdDisplayedAfterMoveInCorrespondenceGame = Convert.ToDateTime(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame);
+            var timeOfLastAdDisplayedAfterChallenge = DateTime.Parse(timings.timeOfLastAdDisplayedAfterChallenge, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            var timeOfLastAdDisplayedAfterMoveInCorrespondenceGame = DateTime.Parse(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
             return new[] {timeOfLastAdDisplayedAfterChallenge, timeOfLastAdDisplayedAfterMoveInCorrespondenceGame}.Max();
         }
     }
@@ -37,9 +38,9 @@ public class TimingsStore
         switch(adLocation)
         {
             case AdLocation.AfterChallenge:
-                return Convert.ToDateTime(timings.timeOfLastAdDisplayedAfterChallenge);
+                return DateTime.Parse(timings.timeOfLastAdDisplayedAfterChallenge, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
             case AdLocation.AfterMoveInCorrespondenceMatch:
-                return Convert.ToDateTime(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame);
+                return DateTime.Parse(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
             case AdLocation.General:
                 return Convert.ToDateTime(timeOfLastAdDisplayed);
         }
@@ -52,10 +53,10 @@ public class TimingsStore
         switch(adLocation)
         {
             case AdLocation.AfterChallenge:
-                timings.timeOfLastAdDisplayedAfterChallenge = time.ToString();
+                timings.timeOfLastAdDisplayedAfterChallenge = time.ToString("o");
                 break;
             case AdLocation.AfterMoveInCorrespondenceMatch:
-                timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame = time.ToString();
+                timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame = time.ToString("o");
                 break;
         }
     }

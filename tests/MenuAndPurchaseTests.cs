@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -200,6 +201,21 @@ public class MenuAndPurchaseTests
 		LastAds(60, 60, 10);
 		purchases.removedAds = true;
 		Assert.All(new[] { AdLocation.AfterGameCompleted, AdLocation.AfterChallenge, AdLocation.AfterMoveInCorrespondenceMatch }, place => Assert.Equal(2, Shown(place)));
+
+		var culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			timings.Save();
+			CultureInfo.CurrentCulture = new CultureInfo("en-GB"); // the device's region changed: the times saved still read the same
+			Assert.InRange((DateTime.UtcNow - Timings().TimeOfLastAdDisplayed(AdLocation.AfterChallenge).Value).TotalMinutes, 59, 61);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+		var path = Path.Combine(Environment.GetEnvironmentVariable("COLOURCHESS_DATA"), "saved");
+		Serializer().Save("a text longer than the one saved over it", path);
+		Serializer().Save("short", path);
+		Serializer().Save("short", path + "2");
+		Assert.Equal(File.ReadAllBytes(path + "2"), File.ReadAllBytes(path)); // no bytes of the longer text stay behind
 	}
 
 	[Fact]

@@ -134,6 +134,13 @@ public class ModelTests
 		Play(capture, "e1", "e8");
 		Assert.Equal(GameResult.White, rules.Result(capture.boardState));
 		Assert.Equal("RxKe8", Text(capture));
+		for (int ending = 0; ending < 2; ending++) // the clock stops each time the game ends, also once its end was taken back
+		{
+			capture.clock.Start();
+			capture.SetResult(new GameResultWithReason(GameResult.White, EndGameType.Normal));
+			Assert.False(capture.clock.isRunning);
+			capture.UndoMove();
+		}
 
 		var stuck = Game("7k/8/8/8/8/8/8/K7 - wA - - 0 1");
 		Play(stuck, "a1", "b1");

@@ -192,7 +192,7 @@ public class OnlineTests : IDisposable
 		Assert.Contains("LeaderboardButton", here("wait 1", "key escape"));
 	}
 
-	// the game's network classes on a socket of their own: a timeout claimed in a game that isn't there is refused
+	// the game's network classes on a socket of their own: a timeout claimed in a game that isn't there is refused, a send before the socket is open errs
 	[Fact]
 	public void ARequestAnsweredWithAnErrorStatusGivesItsFallback()
 	{
@@ -200,10 +200,13 @@ public class OnlineTests : IDisposable
 		var socket = new ObservableWebSocket(url);
 		var access = new ServerAccessPoint(new ServerCommunicationController(socket, new BravaNex.DotNET.DataCompressor(), new DeviceIdProvider(), new ScheduledEventsEmitter(), ServerCommunicationConfiguration.Default), new ServerState());
 		bool? timedOut = null;
+		Exception sendError = null;
+		socket.SendAsync(new byte[] { 1 }).Subscribe(_ => { }, error => sendError = error);
 		socket.GetConnectionOpenedObservable().SelectMany(_ => access.SendTimeoutRequest("no such game", "player1")).Subscribe(answer => timedOut = answer);
 		socket.ConnectAsync();
 		for (var end = DateTime.Now.AddSeconds(10); timedOut == null && DateTime.Now < end; ) here("wait 0.2");
 		Assert.False(timedOut);
+		Assert.IsType<InvalidOperationException>(sendError);
 	}
 
 	[Fact]

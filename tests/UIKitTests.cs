@@ -61,6 +61,14 @@ public class UIKitTests
 		Assert.Equal("resign", popup.calls[^1]);
 		Assert.Same(home, navigation.TopScreen);
 		Assert.True(popup.view == null);
+
+		int done = 0;
+		var next = new Recorder();
+		navigation.SetScreens(new Screen[] { home, next }, animate: false, completionHandler: () => done++);
+		Assert.Equal(new[] { "will front", "front" }, next.calls);
+		Assert.Equal("resign", home.calls[^1]);
+		new UINavigation(UICanvas.instance).navigationController.SetScreens(new Screen[] { new Recorder() }, animate: false, completionHandler: () => done++);
+		Assert.Equal(2, done);
 	}
 
 	[Fact]

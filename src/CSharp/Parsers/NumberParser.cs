@@ -34,10 +34,12 @@ namespace GameModel
 
 		public int ParseNonNegativeInteger(StringParserController controller)
 		{
-			if (controller.UnparsedStringStartsWith('0') && controller.IsSecondUnparsedCharWhitespace())
+			if (controller.UnparsedStringStartsWith('0'))
 			{
 				controller.StepOverCharacter();
-				return 0;
+				if (!controller.GetFirstUnparsedChar().IsDigit())
+					return 0;
+				controller.StepBack();
 			}
 			return ParseNaturalNumber(controller);
 		}

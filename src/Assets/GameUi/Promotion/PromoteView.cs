@@ -200,8 +200,8 @@ public class PromoteView : View {
         // pawnRingImage
         var pawnRingWidth = 133f * scaleFactor;
         var pawnRingHeight = 132f * scaleFactor;
-        pawnRingImage.rectTransform.SetDimensionValue(Dimension.Height, pawnRingWidth);
-        pawnRingImage.rectTransform.SetDimensionValue(Dimension.Width, pawnRingHeight);
+        pawnRingImage.rectTransform.SetDimensionValue(Dimension.Height, pawnRingHeight);
+        pawnRingImage.rectTransform.SetDimensionValue(Dimension.Width, pawnRingWidth);
         pawnRingImage.rectTransform.SetOffset(ReferencePoint.Left, ReferencePoint.Left, rectTransform, new Vector2(paddingLeft, 0) * rotationCorrection);
 
         // pawnImage

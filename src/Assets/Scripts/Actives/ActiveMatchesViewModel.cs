@@ -24,9 +24,9 @@ public class ActiveMatchesViewModel
     {
         get
         {
-            var localGameObservables = gameRepository.localGames.Select(game => game.gameController.GetBoardStateChangedObservable()).Merge();
+            var localGameObservables = gameRepository.localGames.ObserveCountChanged().StartWith(0).Select(_ => gameRepository.localGames.Select(game => game.gameController.GetBoardStateChangedObservable()).Merge()).Switch();
 
-            var onlineGameObservables = gameRepository.onlineGames.Select(game => game.gameController.GetBoardStateChangedObservable()).Merge();
+            var onlineGameObservables = gameRepository.onlineGames.ObserveCountChanged().StartWith(0).Select(_ => gameRepository.onlineGames.Select(game => game.gameController.GetBoardStateChangedObservable()).Merge()).Switch();
 
             var onlineGamesContentChanged = gameRepository.onlineGames.ObserveCountChanged().AsUnitObservable();
             var localGamesContentChanged = gameRepository.localGames.ObserveCountChanged().AsUnitObservable();
@@ -72,6 +72,7 @@ public class ActiveMatchesViewModel
     private IEnumerable<Game> SortGameSet(ReactiveCollection<Game> gameCollection)
     {
         var games = gameCollection.GroupBy(game => game.gameController.IsPlayersTurn())
+            .OrderByDescending(group => group.Key)
             .Select(group => SortGroup(group))
             .SelectMany(group => group);
 

@@ -353,7 +353,6 @@ public class GameController : IGameController
 			.AsObservable()
 			.Select(gameResultWithReason => gameResultWithReason.result)
 			.Where(gameResult => gameResult != GameResult.Open)
-			.Take(1)
 			.Subscribe(_ =>
 			{
 				clock.Pause();

@@ -221,6 +221,7 @@ class LocalGameScreen : BravaNex.UIKit.Screen
             boardView,
             playerClockView,
             opponentClockView,
+            opponentClockViewContainer,
             playerActionMoveInfoView,
             playerReactionMoveInfoView,
             opponentActionMoveInfoView,

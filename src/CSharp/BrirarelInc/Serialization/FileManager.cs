@@ -20,7 +20,7 @@ namespace BravaNex.DotNET
 
 		public FileStream OpenFileForWriting(string path)
 		{
-			return File.OpenWrite(path);
+			return File.Create(path);
 		}
 
 		public void DeleteFile(string path)

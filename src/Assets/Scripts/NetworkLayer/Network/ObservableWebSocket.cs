@@ -74,11 +74,13 @@ public class ObservableWebSocket : IWebSocket {
 				observer.OnCompleted();
 			};
 
-			try {
-				System.Threading.Tasks.Task.Run(() => { socket.Send(data); success(socket.ReadyState == WebSocketState.Open); });
-			} catch (Exception exception) {
-				observer.OnError(exception);
-			}
+			System.Threading.Tasks.Task.Run(() => {
+				try {
+					socket.Send(data); success(socket.ReadyState == WebSocketState.Open);
+				} catch (Exception exception) {
+					observer.OnError(exception);
+				}
+			});
 
 			return Disposable.Empty;
 		}).ObserveOnMainThread();

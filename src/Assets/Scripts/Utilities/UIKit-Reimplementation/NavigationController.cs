@@ -85,12 +85,14 @@ namespace BravaNex.UIKit
                 SetScreens(screens);
                 toScreen.ViewWillBecomeFront();
                 toScreen.ViewDidBecomeFront();
+                completionHandler?.Invoke();
                 return;
             }
 
-            if (!animate || TopScreen == toScreen)
+            if (TopScreen == toScreen)
             {
                 SetScreens(screens);
+                completionHandler?.Invoke();
                 return;
             }
 
@@ -106,11 +108,11 @@ namespace BravaNex.UIKit
 
             if (popOrPush == TransitionOperation.Pop)
             {
-                PopToScreen(toScreen, true, animator, animationCompleteCallback);
+                PopToScreen(toScreen, animate, animator, animationCompleteCallback);
             }
             else
             {
-                PushScreen(toScreen, true, animator, animationCompleteCallback);
+                PushScreen(toScreen, animate, animator, animationCompleteCallback);
             }
         }
 

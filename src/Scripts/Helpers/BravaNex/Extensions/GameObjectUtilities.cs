@@ -9,7 +9,7 @@ namespace BravaNex
 			MonoBehaviour[] monoBehaviours = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>();
 			var list = new List<I>();
 			foreach(MonoBehaviour behaviour in monoBehaviours) {
-				var component = behaviour.GetComponent(typeof(I)) as I;
+				var component = behaviour as I;
 				if(component != null) {
 					list.Add(component);
 				}

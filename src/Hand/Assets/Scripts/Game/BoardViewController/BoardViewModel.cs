@@ -297,7 +297,7 @@ public class BoardViewModel : IBoardViewModel
                     return;
                 }
                 gameController.SetResult(new GameResultWithReason(gameResult, EndGameType.Normal));
-            });
+            }).AddTo(disposables);
     }
 
     private bool isDisplayingLastMove => displayedMoveIndex == gameController.GetMoves().Count;
