@@ -12,8 +12,8 @@ public class TimingsStore
     {
         get
         {
-            var timeOfLastAdDisplayedAfterChallenge = DateTime.Parse(timings.timeOfLastAdDisplayedAfterChallenge, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-            var timeOfLastAdDisplayedAfterMoveInCorrespondenceGame = DateTime.Parse(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            var timeOfLastAdDisplayedAfterChallenge = ParseTime(timings.timeOfLastAdDisplayedAfterChallenge);
+            var timeOfLastAdDisplayedAfterMoveInCorrespondenceGame = ParseTime(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame);
             return new[] {timeOfLastAdDisplayedAfterChallenge, timeOfLastAdDisplayedAfterMoveInCorrespondenceGame}.Max();
         }
     }
@@ -38,9 +38,9 @@ public class TimingsStore
         switch(adLocation)
         {
             case AdLocation.AfterChallenge:
-                return DateTime.Parse(timings.timeOfLastAdDisplayedAfterChallenge, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                return ParseTime(timings.timeOfLastAdDisplayedAfterChallenge);
             case AdLocation.AfterMoveInCorrespondenceMatch:
-                return DateTime.Parse(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                return ParseTime(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame);
             case AdLocation.General:
                 return Convert.ToDateTime(timeOfLastAdDisplayed);
         }
@@ -89,5 +89,11 @@ public class TimingsStore
                 throw new TimingsStoreException.CouldNotLoadExistingTimingsFile();
             }
         }
+    }
+
+    // times are saved in the round-trip format ("o"), read the same under any culture
+    static DateTime ParseTime(string time)
+    {
+        return DateTime.Parse(time, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
     }
 }
