@@ -43,9 +43,9 @@ namespace GameModel
 			}
 			ParsePromote(controller, parserState, move);
 			ParseEnPassant(controller, move);
-			ParseCheckAndChekmate(controller, move);
+			ParseCheckAndCheckmate(controller, move);
 
-			ParseAnotation(controller, move);
+			ParseAnnotation(controller, move);
 			if (!controller.UnparsedStringStartsWithWhitespace())
 				return null;
 
@@ -197,7 +197,7 @@ namespace GameModel
 			}
 		}
 
-		void ParseCheckAndChekmate(StringParserController controller, PGNMove move)
+		void ParseCheckAndCheckmate(StringParserController controller, PGNMove move)
 		{
 			if (ParseCheckSpecialCase(controller, move))
 				return;
@@ -246,7 +246,7 @@ namespace GameModel
 			return false;
 		}
 
-		void ParseAnotation(StringParserController controller, PGNMove move)
+		void ParseAnnotation(StringParserController controller, PGNMove move)
 		{
 			var remainingString = controller.GetUnparsedStringBeforeAny(FormatterStrings.whitespaceCharacters);
 			if (remainingString.IsNullOrEmpty())

@@ -44,14 +44,14 @@ public partial class BoardColoringGenerator
     {
         var colors = PossibleColors();
         var totalSquares = size.columns * size.rows;
-        var whiteSquareColors = Enumerable
+        var squareColors = Enumerable
             .Range(0, totalSquares)
             .Select(_ => random.Next(0, colors.Count()))
             .Select(index => colors.ElementAt(index))
             .ToList();
 
         var coloring = new BoardColoring(size.columns, size.rows);
-        coloring.SetColoringFromBottomLeft(whiteSquareColors);
+        coloring.SetColoringFromBottomLeft(squareColors);
         return coloring;
     }
 

@@ -10,7 +10,7 @@ public class GameController : IGameController
 {
 	private PiecePlacement piecePlacement = new PiecePlacement();
 	private readonly AutoIncrementIdProvider idProvider;
-	private readonly PiecePlacement initalPiecePlacement;
+	private readonly PiecePlacement initialPiecePlacement;
 	private readonly List<IMove> moves;
 	private readonly Subject<Unit> boardStateChanged = new Subject<Unit>();
 	private ReactiveProperty<GameResultWithReason> gameResultWithReason = new ReactiveProperty<GameResultWithReason>();
@@ -43,7 +43,7 @@ public class GameController : IGameController
 			.AsUnitObservable().Share();
 
 		GeneratePiecePlacement();
-		initalPiecePlacement = piecePlacement.Copy();
+		initialPiecePlacement = piecePlacement.Copy();
 		PlayPGNMoves(pgnMoves, addEmptyMoveWhenNeeded: false);
 		if (gameResultWithReason.result == GameResult.Open && !rules.LegalMoveExists(boardState))
 		{
@@ -65,7 +65,7 @@ public class GameController : IGameController
 		return piecePlacement.Copy();
 	}
 
-	public PiecePlacement GetInitialPiecePlacement() { return initalPiecePlacement.Copy(); }
+	public PiecePlacement GetInitialPiecePlacement() { return initialPiecePlacement.Copy(); }
 
 	public List<IMove> GetMoves() { return moves; }
 
@@ -109,7 +109,7 @@ public class GameController : IGameController
 	public void UndoMove()
 	{
 		boardState = new BoardState(boardSetup);
-		piecePlacement = initalPiecePlacement.Copy();
+		piecePlacement = initialPiecePlacement.Copy();
 		gameResultWithReason.Value = new GameResultWithReason(GameResult.Open);
 
 		int lastMoveToApply = Mathf.Max(moves.FindLastIndex(move => !(move is EmptyMove)), 0);

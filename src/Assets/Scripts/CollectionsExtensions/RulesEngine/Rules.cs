@@ -49,7 +49,7 @@ public class Rules : IRules
     public HashSet<Square> IllegalReachableSquares(Square square, BoardState boardState)
     {
         var squaresReachableByPieceAtSquare = SquaresReachableByPieceAt(square, boardState);
-        return squaresReachableByPieceAtSquare.Where(squareToFiler => !IsSquareWithLegalColor(squareToFiler, boardState)).ToSet();
+        return squaresReachableByPieceAtSquare.Where(squareToFilter => !IsSquareWithLegalColor(squareToFilter, boardState)).ToSet();
     }
 
     public HashSet<Square> AvailableSquaresForPieceAt(Square square, BoardState state)
@@ -63,7 +63,7 @@ public class Rules : IRules
 
     private HashSet<Square> SquaresReachableByPieceAt(Square square, BoardState boardState)
     {
-        var squaresReachableBySquareAt = new HashSet<Square>();
+        var reachableSquares = new HashSet<Square>();
 
         Piece piece = boardState[square];
         var maxSteps = IsPieceLinePiece(piece) ? int.MaxValue : 1;
@@ -71,20 +71,20 @@ public class Rules : IRules
         {
             foreach (var moveVector in pieceMoveVectors[piece.PieceType])
             {
-                squaresReachableBySquareAt.UnionWith(SquaresReachableByPieceAt(square, boardState, moveVector, maxSteps));
+                reachableSquares.UnionWith(SquaresReachableByPieceAt(square, boardState, moveVector, maxSteps));
             }
         }
 
         if (piece.PieceType == PieceType.Pawn)
         {
-            squaresReachableBySquareAt.UnionWith(SquaresReachableByPawnAt(square, boardState));
+            reachableSquares.UnionWith(SquaresReachableByPawnAt(square, boardState));
         }
         else if (piece.PieceType == PieceType.King)
         {
-            squaresReachableBySquareAt.UnionWith(FindCastlingSquares(square, boardState));
+            reachableSquares.UnionWith(FindCastlingSquares(square, boardState));
         }
 
-        return squaresReachableBySquareAt;
+        return reachableSquares;
     }
 
     private bool IsCurrentPlayerPieceAt(Square square, BoardState boardState)
@@ -432,8 +432,8 @@ public class Rules : IRules
         {
             return false;
         }
-        var rankDifference = kingOrigin.File - kingTarget.File;
-        bool isCastlingMove = rankDifference >= 2 || rankDifference <= -2;
+        var fileDifference = kingOrigin.File - kingTarget.File;
+        bool isCastlingMove = fileDifference >= 2 || fileDifference <= -2;
 
         return isCastlingMove;
 
@@ -494,11 +494,11 @@ public class Rules : IRules
         return boardState.enPassantSquares.ContainsKey(targetSquare) && boardState.enPassantSquares[targetSquare] != piece.Color;
     }
 
-    private EnPassantMove CreateEnPassantMove(Square originSquare, Square targetSquare, Square enPassanSquare, BoardState boardState)
+    private EnPassantMove CreateEnPassantMove(Square originSquare, Square targetSquare, Square enPassantSquare, BoardState boardState)
     {
         var simpleMove = CreateSimpleMove(originSquare, targetSquare, boardState);
-        var capturedPiece = boardState[enPassanSquare];
-        return new EnPassantMove(simpleMove, enPassanSquare, capturedPiece);
+        var capturedPiece = boardState[enPassantSquare];
+        return new EnPassantMove(simpleMove, enPassantSquare, capturedPiece);
     }
 
     private bool IsDoublePawnMove(Square originSquare, Square targetSquare, BoardState boardState)
@@ -593,7 +593,7 @@ public class Rules : IRules
 
     public bool IsKingInCheck(PlayerColor kingColor, BoardState boardState)
     {
-        var kingsSquare = boardState.AllSquares().FirstOrDefault(squre => boardState[squre] == Piece.From(PieceType.King, kingColor));
+        var kingsSquare = boardState.AllSquares().FirstOrDefault(square => boardState[square] == Piece.From(PieceType.King, kingColor));
 
         if (kingsSquare == null)
         {
