@@ -22,7 +22,7 @@ public struct GameProgress
         var game = new PGNGame();
         game.boardSetup = boardSetup;
         game.result = resultWithReason.result;
-        var entries = moves.Select(move => (MoveTextEntry) new SingleMoveEntry(move.CreatePGNMove()));
+        var entries = moves.Select(move => new SingleMoveEntry(move.CreatePGNMove()));
         game.moveTextList = new MoveTextEntryList();
         game.moveTextList.AddRange(entries);
         game.moveTextList.Add(new GameEndEntry(resultWithReason.result));

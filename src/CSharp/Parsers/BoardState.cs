@@ -100,7 +100,7 @@ namespace GameModel
 
 		public SquareColor? ColorOfLastTargetSquare()
 		{
-			return lastTargetSquare == null ? (SquareColor?)null : ColorOfSquare(lastTargetSquare);
+			return lastTargetSquare == null ? null : ColorOfSquare(lastTargetSquare);
 		}
 
 		public void AddEnPassantSquare(Square square) { enPassantSquares[square] = CurrentPlayer; }

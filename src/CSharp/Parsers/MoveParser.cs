@@ -54,13 +54,13 @@ namespace GameModel
 
 		bool IsEmptyMove(StringParserController controller)
 		{
-			return controller.UnparsedStringStartsWith("skipped");
+			return controller.UnparsedStringStartsWith(FormatterStrings.emptyMove);
 		}
 
 		void ParseEmptyMove(StringParserController controller, PGNMove move)
 		{
 			move.Type = MoveType.Empty;
-			controller.StepOverCharacter("skipped".Length);
+			controller.StepOverCharacter(FormatterStrings.emptyMove.Length);
 		}
 
 		bool IsCastle(StringParserController controller)

@@ -15,7 +15,7 @@ namespace GameModel
 			if (System.Enum.IsDefined(typeof(PieceType), (int)uppercasedFirstChar))
 			{
 				controller.StepOverCharacter();
-				return (PieceType)(int)uppercasedFirstChar;
+				return (PieceType)uppercasedFirstChar;
 			}
 			return null;
 		}

@@ -87,7 +87,7 @@ namespace GameModel
 					break;
 				case TagType.Result:
 					var maybeGameResult = gameResultParser.ParseGameResult(controller);
-					tagValue = maybeGameResult == null ? null : (object)maybeGameResult.Value;
+					tagValue = maybeGameResult == null ? null : maybeGameResult.Value;
 					break;
 				case TagType.FEN:
 					tagValue = fenParser.ParseBoardSetup(controller);

@@ -86,7 +86,7 @@ public partial class BoardColoringGenerator
         return coloring;
     }
 
-    public BoardColoring GenerateRandomPattern(BravaNex.DotNET.GridSize size)
+    public BoardColoring GenerateRandomPattern(GridSize size)
     {
         if (size.columns != 8 || size.rows != 8)
         {

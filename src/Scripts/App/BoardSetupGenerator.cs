@@ -14,7 +14,7 @@ public class BoardSetupGenerator
 
     public BoardState GenerateDefaultSetup()
     {
-        var boardState = parser.GetBoardSetup("rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR - wA KQkq - 0 1");
+        var boardState = parser.GetBoardSetup(FormatterStrings.defaultSetup);
         boardState.coloring = coloringGenerator.GenerateTournamentRandom(new GridSize(boardState.Ranks, boardState.Files));
         return boardState;
 
@@ -22,7 +22,7 @@ public class BoardSetupGenerator
 
     public BoardState GenerateSetupForSettings(ColoringSetting coloringSetting)
     {
-        var boardState = parser.GetBoardSetup("rnbqkbnr/pppppppp/8/8/8/8/PPPPPPPP/RNBQKBNR - wA KQkq - 0 1");
+        var boardState = parser.GetBoardSetup(FormatterStrings.defaultSetup);
         var gridSize = new GridSize(boardState.Ranks, boardState.Files);
         switch (coloringSetting)
         {

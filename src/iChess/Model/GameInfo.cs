@@ -17,8 +17,7 @@ public class GameInfo
 
     public void UpdateOpponentId(GameState gameState, string userId)
     {
-        string id = OpponentIdFromGameState(gameState, userId);
-        UpdateOpponentId(id);
+        UpdateOpponentId(OpponentIdFromGameState(gameState, userId));
     }
 
     private void UpdateOpponentId(string id)
@@ -61,7 +60,6 @@ public class GameInfo
     private static string OpponentIdFromGameState(GameState gameState, string userId)
     {
         bool amHost = gameState.host == userId;
-        string opponentId = amHost ? gameState.player : gameState.host;
-        return opponentId;
+        return amHost ? gameState.player : gameState.host;
     }
 }

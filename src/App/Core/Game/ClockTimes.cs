@@ -32,7 +32,7 @@ public class ClockTimesCalculator
         this.rules = rules;
     }
 
-    public ClockTimesPair RemainingTime(Clock clock, double timeCreated, List<Double> moveTimes, double currentTime, GameModel.BoardState boardSetup)
+    public ClockTimesPair RemainingTime(Clock clock, double timeCreated, List<Double> moveTimes, double currentTime, BoardState boardSetup)
     {
         var indexOfClockStart = IndexOfFirstMoveWithRunningClock(boardSetup);
 

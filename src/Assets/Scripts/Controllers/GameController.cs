@@ -17,7 +17,7 @@ public class GameController : IGameController
 	private readonly Rules rules;
 	private readonly ClockTimesCalculator clockTimesCalculator;
 	private readonly IObservable<Unit> clockTick;
-	private readonly GameModel.PlayerColor player;
+	private readonly PlayerColor player;
 
 	public GameController(AutoIncrementIdProvider idProvider,
 						  Rules rules,
@@ -25,7 +25,7 @@ public class GameController : IGameController
 						  BoardState boardSetup,
 						  MoveTextEntryList pgnMoves,
 						  GameResultWithReason gameResultWithReason,
-						  GameModel.PlayerColor player,
+						  PlayerColor player,
 						  Clock clock)
 	{
 		this.disposables = new CompositeDisposable();
@@ -56,7 +56,7 @@ public class GameController : IGameController
 	public CompositeDisposable disposables { get; private set; }
 	public BoardState boardSetup { get; private set; }
 	public BoardState boardState { get; private set; }
-	public GameModel.PlayerColor playerColor { get { return player; } }
+	public PlayerColor playerColor { get { return player; } }
 
 	public HashSet<PieceEntity> GetAllPieces() { return piecePlacement.GetAllPieces(); }
 
@@ -124,8 +124,7 @@ public class GameController : IGameController
 	{
 		var clockTimes = new ClockTimesPair(clock.WhiteTimeRemaining.TotalSeconds,
 			clock.BlackTimeRemaining.TotalSeconds);
-		var progress = new GameProgress(boardSetup, moves, gameResultWithReason.Value, clockTimes);
-		return progress;
+		return new GameProgress(boardSetup, moves, gameResultWithReason.Value, clockTimes);
 	}
 
 	public void Update(Square lastTargetSquare, Square secondaryLastTargetSquare)
@@ -260,7 +259,7 @@ public class GameController : IGameController
 		return pieceEntity;
 	}
 
-	private void RemoveEnpassantSquaresForPlayer(GameModel.PlayerColor playerColor)
+	private void RemoveEnpassantSquaresForPlayer(PlayerColor playerColor)
 	{
 		boardState.RemoveEnPassantSquaresOfPlayer(playerColor);
 	}
@@ -293,16 +292,16 @@ public class GameController : IGameController
 			return clockTick
 				.Select(_ =>
 				{
-					var time = player == GameModel.PlayerColor.White ?
+					var time = player == PlayerColor.White ?
 						clock.WhiteTimeRemaining : clock.BlackTimeRemaining;
-					var opponentTime = player == GameModel.PlayerColor.White ?
+					var opponentTime = player == PlayerColor.White ?
 						clock.BlackTimeRemaining : clock.WhiteTimeRemaining;
 					return Tuple.Create(time, opponentTime);
 				});
 		}
 	}
 
-	public IObservable<GameModel.PlayerColor> playerWithExpiredTime
+	public IObservable<PlayerColor> playerWithExpiredTime
 	{
 		get
 		{
@@ -360,7 +359,7 @@ public class GameController : IGameController
 			.AddTo(disposables);
 	}
 
-	private GameModel.PlayerColor? PlayerWithExpiredTime(TimeSpan playerTime, TimeSpan opponentTime)
+	private PlayerColor? PlayerWithExpiredTime(TimeSpan playerTime, TimeSpan opponentTime)
 	{
 		if (playerTime <= TimeSpan.Zero)
 		{

@@ -30,7 +30,7 @@ public class CastlingMove : IMove
 		gameController.Update(kingMove.targetSquare, rookMove.targetSquare);
 	}
 
-	public GameModel.PGNMove CreatePGNMove()
+	public PGNMove CreatePGNMove()
 	{
 		return castlingType == CastlingType.Kingside ?
 			new PGNMove { Type = MoveType.CastleKingSide } :

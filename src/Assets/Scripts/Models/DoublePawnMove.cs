@@ -27,7 +27,7 @@ public class DoublePawnMove : IMove
 		gameController.Update(pawnMove.targetSquare, null);
 	}
 
-	public GameModel.PGNMove CreatePGNMove()
+	public PGNMove CreatePGNMove()
 	{
 		return new PGNMove
 		{

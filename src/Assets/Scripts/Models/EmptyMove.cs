@@ -14,7 +14,7 @@ public class EmptyMove : IMove
 		gameController.Update(null, null);
 	}
 
-	public GameModel.PGNMove CreatePGNMove()
+	public PGNMove CreatePGNMove()
 	{
 		return new PGNMove { Type = MoveType.Empty };
 	}

@@ -40,7 +40,7 @@ public class EnPassantMove : IMove
 		gameController.Update(pawnMove.targetSquare, null);
 	}
 
-	public GameModel.PGNMove CreatePGNMove()
+	public PGNMove CreatePGNMove()
 	{
 		return new PGNMove
 		{

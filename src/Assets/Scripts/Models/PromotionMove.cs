@@ -41,16 +41,16 @@ public class PromotionMove : IMove
 		gameController.Update(pawnMove.targetSquare, null);
 	}
 
-	public GameModel.PGNMove CreatePGNMove()
+	public PGNMove CreatePGNMove()
 	{
-		return new GameModel.PGNMove
+		return new PGNMove
 		{
 			Type = pawnMove.capturedPiece != null ? MoveType.Capture : MoveType.Simple,
 			Piece = PieceType.Pawn,
 			OriginFile = (pawnMove.capturedPiece != null ?
-				(File?)pawnMove.originSquare.File : null),
+				pawnMove.originSquare.File : null),
 			TargetPiece = pawnMove.capturedPiece != null ?
-				pawnMove.capturedPiece.PieceType : (PieceType?)null,
+				pawnMove.capturedPiece.PieceType : null,
 			TargetFile = pawnMove.targetSquare.File,
 			TargetRank = pawnMove.targetSquare.Rank,
 			PromotedPiece = promotedPiece

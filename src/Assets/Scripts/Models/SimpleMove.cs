@@ -57,7 +57,7 @@ public class SimpleMove : IMove
 		gameController.Update(targetSquare, null);
 	}
 
-	public GameModel.PGNMove CreatePGNMove()
+	public PGNMove CreatePGNMove()
 	{
 		return new PGNMove
 		{
@@ -65,11 +65,11 @@ public class SimpleMove : IMove
 			Piece = piece,
 			OriginFile = (disambiguationInfo == DisambiguationInfo.File ||
 						  disambiguationInfo == DisambiguationInfo.FileRank) ?
-							  (File?)originSquare.File : null,
+							  originSquare.File : null,
 			OriginRank = (disambiguationInfo == DisambiguationInfo.Rank ||
 						  disambiguationInfo == DisambiguationInfo.FileRank) ?
-							  (int?)originSquare.Rank : null,
-			TargetPiece = capturedPiece != null ? capturedPiece.PieceType : (PieceType?)null,
+							  originSquare.Rank : null,
+			TargetPiece = capturedPiece != null ? capturedPiece.PieceType : null,
 			TargetFile = targetSquare.File,
 			TargetRank = targetSquare.Rank
 		};

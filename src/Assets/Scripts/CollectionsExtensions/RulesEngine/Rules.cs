@@ -441,7 +441,6 @@ public class Rules : IRules
 
     private CastlingMove CreateCastlingMove(Square originSquare, Square targetSquare, BoardState boardState)
     {
-        var king = PieceType.King;
         Square kingOrigin = originSquare;
         Square kingTarget;
         Square rookOrigin;
@@ -458,7 +457,7 @@ public class Rules : IRules
             rookOrigin = new Square(File.A, kingOrigin.Rank);
             rookTarget = kingTarget.ShiftBy(Vector2Int.right);
         }
-        var kingSimpleMove = new SimpleMove(king, kingOrigin, kingTarget);
+        var kingSimpleMove = new SimpleMove(PieceType.King, kingOrigin, kingTarget);
         var rookSimpleMove = new SimpleMove(PieceType.Rook, rookOrigin, rookTarget);
         return new CastlingMove(kingSimpleMove, rookSimpleMove, GetCastlingType(kingOrigin, kingTarget));
     }
@@ -518,8 +517,7 @@ public class Rules : IRules
 
     private DoublePawnMove CreateDoublePawnMove(Square originSquare, Square targetSquare)
     {
-        var pieceType = PieceType.Pawn;
-        var simpleMove = new SimpleMove(pieceType, originSquare, targetSquare);
+        var simpleMove = new SimpleMove(PieceType.Pawn, originSquare, targetSquare);
         var enPassantRank = (originSquare.Rank + targetSquare.Rank) / 2;
         var enPassantSquare = new Square(originSquare.File, enPassantRank);
         return new DoublePawnMove(simpleMove, enPassantSquare);
