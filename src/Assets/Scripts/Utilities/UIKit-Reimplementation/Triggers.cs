@@ -32,7 +32,7 @@ namespace BravaNex.UIKit
 
     public class PointerDownTrigger : MonoBehaviour, IPointerDownHandler
     {
-        public readonly BeginDragEvent onPointerDown = new BeginDragEvent();
+        public readonly PointerDownEvent onPointerDown = new PointerDownEvent();
 
         public void OnPointerDown(PointerEventData data)
         {
