@@ -44,10 +44,10 @@ namespace BravaNex.UIKit
         {
             base.Initialize();
 
-            string scrollViewScenePath = "ScrollView";
-            var scrollViewPrefab = Resources.Load<GameObject>(scrollViewScenePath);
+            string scrollViewPrefabPath = "ScrollView";
+            var scrollViewPrefab = Resources.Load<GameObject>(scrollViewPrefabPath);
             var scrollViewGameObject = Object.Instantiate(scrollViewPrefab);
-            scrollViewGameObject.name = scrollViewScenePath;
+            scrollViewGameObject.name = scrollViewPrefabPath;
             var scrollViewTransform = (RectTransform) scrollViewGameObject.transform;
             scrollViewTransform.transform.SetParent(rectTransform);
             scrollViewTransform.AnchorToStretchInParent();

@@ -6,13 +6,13 @@ namespace BravaNex.DotNET
 	{
 		public static T? TryGetValueOfName(string inputString, bool ignoreCase)
 		{
-			bool implicitNull = false;
+			bool nameExists = false;
 			if (ignoreCase)
-				implicitNull = Array.Exists(Enum.GetNames(typeof(T)), x => x.ToUpper() == inputString.ToUpper());
+				nameExists = Array.Exists(Enum.GetNames(typeof(T)), x => x.ToUpper() == inputString.ToUpper());
 			else
-				implicitNull = Array.Exists(Enum.GetNames(typeof(T)), x => x == inputString);
+				nameExists = Array.Exists(Enum.GetNames(typeof(T)), x => x == inputString);
 
-			if (!implicitNull)
+			if (!nameExists)
 				return null;
 			return (T?)Enum.Parse(typeof(T), inputString, ignoreCase);
 		}
