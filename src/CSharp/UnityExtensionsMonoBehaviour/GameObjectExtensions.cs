@@ -6,6 +6,6 @@ public static class GameObjectExtensions
 	public static void DeactivateAndDestroy(this GameObject gameObject)
 	{
 		gameObject.SetActive(false);
-		gameObject.Destroy(true == Application.isPlaying ? false : true);
+		gameObject.Destroy(!Application.isPlaying);
 	}
 }

@@ -158,7 +158,7 @@ namespace BravaNex.UIKit
             }
 
             ITransitionAnimator defaultAnimator = operation == TransitionOperation.Push
-                ? (ITransitionAnimator) new FadeInTransitionAnimator(duration: 0.3f)
+                ? new FadeInTransitionAnimator(duration: 0.3f)
                 : new FadeOutTransitionAnimator(duration: 0.3f);
 
             var transition = new Transition(from, to, operation);
