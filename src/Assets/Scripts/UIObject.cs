@@ -16,8 +16,7 @@ namespace BravaNex.UIKit
         public static T CreateUIElementWithComponent<T>(string name = null) where T : Behaviour
         {
             var uiElement = CreateUIElement<UIElement>(name ?? typeof(T).Name);
-            var component = uiElement.gameObject.AddComponent<T>();
-            return component;
+            return uiElement.gameObject.AddComponent<T>();
         }
 
         public static T CreateUIElement<T>(string name = null) where T : UIElement
@@ -30,14 +29,12 @@ namespace BravaNex.UIKit
         static T CreateWithComponent<T>(string objectName) where T : Behaviour
         {
             var gameObject = Create(objectName);
-            var component = gameObject.AddComponent<T>();
-            return component;
+            return gameObject.AddComponent<T>();
         }
 
         static GameObject Create(string name)
         {
-            var newObject = new GameObject(name, typeof(RectTransform));
-            return newObject;
+            return new GameObject(name, typeof(RectTransform));
         }
 
         static void Initialize<T>(T component) where T : UIElement

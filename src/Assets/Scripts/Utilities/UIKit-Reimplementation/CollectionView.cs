@@ -190,8 +190,7 @@ namespace BravaNex.UIKit
         private Vector2 TargetNormalizedPositionForOffset(Vector2 offset)
         {
             var normalizedOffsetChange = NormalizeOffset(offset);
-            var targetPosition = scrollRect.normalizedPosition + normalizedOffsetChange;
-            return targetPosition;
+            return scrollRect.normalizedPosition + normalizedOffsetChange;
         }
 
         private bool IsNormalizedPositionInsideOfBounds() =>

@@ -89,19 +89,17 @@ namespace BravaNex.UIKit
                 ? scrollDelta.x
                 : scrollDelta.y;
             var speedBasedDuration = Mathf.Abs(axisScrollDelta / scrollSpeed);
-            var duration = Mathf.Max(minimumSlowdownDuration, speedBasedDuration);
-
-            return duration;
+            return Mathf.Max(minimumSlowdownDuration, speedBasedDuration);
         }
         
         private DG.Tweening.Tween CreateNormalizedScrollToTween(Vector2 targetNormalizedPosition)
         {
             var duration = AnimationDuration(targetNormalizedPosition);
             
-            var tween = DG.Tweening.DOTween.To(() => collectionView.normalizedPosition,
-                                               newValue => collectionView.SetNormalizedPosition(newValue, animated: false),
-                                               targetNormalizedPosition,
-                                               duration)
+            return DG.Tweening.DOTween.To(() => collectionView.normalizedPosition,
+                                          newValue => collectionView.SetNormalizedPosition(newValue, animated: false),
+                                          targetNormalizedPosition,
+                                          duration)
               .SetEase(DG.Tweening.Ease.OutExpo)
               .OnUpdate(() =>
                         {
@@ -109,8 +107,6 @@ namespace BravaNex.UIKit
                                 StopAnimation();
                         })
               .OnComplete(() => { StopAnimation(); });
-
-            return tween;
         }
 
         private bool ScrolledOutsideOfAllowedBounds()
@@ -118,9 +114,7 @@ namespace BravaNex.UIKit
             var maximumOverflowSize = collectionView.rectTransform.rect.size * overflowPercentBeforeBumpingBack;
             var normalizedMaximumOverflow = collectionView.NormalizeOffset(maximumOverflowSize);
             var rect = new Rect(-normalizedMaximumOverflow, Vector2.one + 2 * normalizedMaximumOverflow);
-            var scrolledOutsideOfAllowedRegion = !rect.Contains(collectionView.normalizedPosition);
-
-            return scrolledOutsideOfAllowedRegion;
+            return !rect.Contains(collectionView.normalizedPosition);
         }
     }
 }

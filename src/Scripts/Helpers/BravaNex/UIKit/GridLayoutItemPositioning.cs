@@ -47,8 +47,7 @@ namespace BravaNex.UIKit
 		public Vector2 SnapPosition(Vector2 position)
 		{
 			var index = IndexForItemAtPosition(position);
-			var snappedPosition = PositionForItemAtIndex(index);
-			return snappedPosition;
+			return PositionForItemAtIndex(index);
 		}
 
 		public Vector2 PositionForItemAtIndex(int index)
@@ -59,10 +58,9 @@ namespace BravaNex.UIKit
 				itemSizeAlongAxis,
 				spacingAlongAxis,
 				normalizedOffsetToPivotAlongAxis);
-			var result = (scrollAxis == ScrollAxis.Horizontal)
+			return (scrollAxis == ScrollAxis.Horizontal)
 				? new Vector2(position, padding.y)
 				: new Vector2(padding.x, position);
-			return result;
 		}
 
 		public int IndexForItemAtPosition(Vector2 position)
@@ -83,8 +81,7 @@ namespace BravaNex.UIKit
 			float spacing,
 			float normalizedOffsetToPivot)
 		{
-			var position = padding + index * (itemSize + spacing) + normalizedOffsetToPivot * itemSize;
-			return position;
+			return padding + index * (itemSize + spacing) + normalizedOffsetToPivot * itemSize;
 		}
 
 		private int IndexForItemAtPosition(
@@ -94,8 +91,7 @@ namespace BravaNex.UIKit
 			float spacing,
 			float normalizedOffsetToPivot)
 		{
-			var index = Mathf.RoundToInt((position - padding - normalizedOffsetToPivot * itemSize) / (itemSize + spacing));
-			return index;
+			return Mathf.RoundToInt((position - padding - normalizedOffsetToPivot * itemSize) / (itemSize + spacing));
 		}
 
 		private float AxisValue(Vector2 vector, ScrollAxis axis)

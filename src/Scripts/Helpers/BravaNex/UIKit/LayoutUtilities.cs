@@ -7,8 +7,7 @@ namespace BravaNex.UIKit
 			var fromOffset = fromAnchorPoint.ScaledBy(parentSize);
 			var toOffset = toAnchorPoint.ScaledBy(parentSize);
 			var anchoredPoint = fromOffset + point;
-			var finalPoint = anchoredPoint - toOffset;
-			return finalPoint;
+			return anchoredPoint - toOffset;
 		}
 	}
 }

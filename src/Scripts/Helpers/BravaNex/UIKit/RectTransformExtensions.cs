@@ -7,8 +7,7 @@ namespace BravaNex.UIKit
 			this RectTransform rectTransform,
 			Vector2 normalizedPoint) {
 			var pivotOffset = normalizedPoint - rectTransform.pivot;
-			var point = pivotOffset.ScaledBy(rectTransform.rect.size);
-			return point;
+			return pivotOffset.ScaledBy(rectTransform.rect.size);
 		}
 
 		public static Vector2 AnchoredPositionForLocalPoint(this RectTransform rectTransform, Vector2 point) {
@@ -17,8 +16,7 @@ namespace BravaNex.UIKit
 		
 		public static Vector2 TransformPoint(this RectTransform rectTransform, Vector2 point, RectTransform to) {
 		    var localPoint = rectTransform.TransformPoint(point);
-		    var pointInParent = to.InverseTransformPoint(localPoint);
-		    return pointInParent;
+		    return to.InverseTransformPoint(localPoint);
 		}
 
 		public static void SetUIParent(this RectTransform rectTransform, Transform parent) {
@@ -30,8 +28,7 @@ namespace BravaNex.UIKit
 			rectTransform.GetWorldCorners(corners);
 			float width = corners[3].x - corners[0].x;
 			float height = corners[1].y - corners[0].y;
-			var rect = new Rect(corners[0], new Vector2(width, height));
-			return rect;
+			return new Rect(corners[0], new Vector2(width, height));
 		}
 	}
 }
