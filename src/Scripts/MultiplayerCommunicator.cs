@@ -193,7 +193,7 @@ public class MultiplayerCommunicator {
 
     private GameModel.GameResult GameResultForWinner(string winner) {
         if (winner == null) return GameModel.GameResult.Open;
-        if (winner == "draw") return GameModel.GameResult.Draw;
+        if (winner == GameResultConstants.draw) return GameModel.GameResult.Draw;
         if (winner == user.id) return GameModel.GameResultConverter.FromWinningPlayer(gameInfo.userColor);
         return GameModel.GameResultConverter.FromLosingPlayer(gameInfo.userColor);
     }
@@ -201,7 +201,7 @@ public class MultiplayerCommunicator {
     private string WinningPlayerId(GameModel.GameResult result) {
         switch (result) {
             case GameModel.GameResult.Draw:
-                return "draw";
+                return GameResultConstants.draw;
             case GameModel.GameResult.Black:
                 return PlayerIdForColor(GameModel.PlayerColor.Black);
             case GameModel.GameResult.White:

@@ -65,7 +65,7 @@ public class ServerCommunicationController {
     }
 
     private Message CreateMessageWithRequests(IRequest[] requests) {
-        Header header = new Header(version: "1.0", udid: deviceIdProvider.uuid, sessionId: sessionId.ToString(), platform: configuration.platformId, debug: configuration.debug ? "1":"0");
+        Header header = new Header(version: AppInfo.serverVersion, udid: deviceIdProvider.uuid, sessionId: sessionId.ToString(), platform: configuration.platformId, debug: configuration.debug ? "1":"0");
         Message message = new Message(header, requests);
         return message;
     }
