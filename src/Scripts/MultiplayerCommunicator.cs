@@ -219,7 +219,7 @@ public class MultiplayerCommunicator {
         var playerWithExpiredTime = gameController.playerWithExpiredTime.Share();
         return playerWithExpiredTime.
             Select(colorOfPlayerWithExpiredTime => PlayerIdForColor(colorOfPlayerWithExpiredTime)).
-            SelectMany(playerWithExpiredTime => serverAccessPoint.SendTimeoutRequest(gameInfo.gameId, playerWithExpiredTime)).
+            SelectMany(playerIdWithExpiredTime => serverAccessPoint.SendTimeoutRequest(gameInfo.gameId, playerIdWithExpiredTime)).
             Where(hasPlayerTimedOut => {
                 var expectedValueForTimedOutPlayer = true;
                 return hasPlayerTimedOut == expectedValueForTimedOutPlayer;

@@ -68,7 +68,7 @@ public class MatchmakingController
 	private void CreateNewGameSearch(MatchmakingConfiguration matchmakingConfiguration, string boardSetupPGN, bool immediatelyEnter)
 	{
 		searchGameSubscription = server.SendCreateGameRequest(matchmakingConfiguration, boardSetupPGN)
-			.Select(resposeData => resposeData.gameState)
+			.Select(responseData => responseData.gameState)
 			.Do(gameState => userController.user.AddNewActiveGame(gameState))
 			.SelectMany(gameState =>
 				{

@@ -68,7 +68,7 @@ public class ConnectionController
 			EstablishConnection();
 		}).AddTo(disposables);
 
-		applicationEvents.applicationDidBecomeInactive.Where(isReachable => reachability.isNetworkReachable).Subscribe(_ => {
+		applicationEvents.applicationDidBecomeInactive.Where(_ => reachability.isNetworkReachable).Subscribe(_ => {
 			socket.CloseAsync();
 		}).AddTo(disposables);
 	}

@@ -91,9 +91,9 @@ public class ServerCommunicationController {
             .Where(jsonObject => jsonObject != null)
             .Subscribe(jsonObject => {
                 string responseRequestId = jsonObject["request_id"].ToString();
-                IRequest lastRequest = requestQueue.IsEmpty() ? null : requestQueue.Peek();
+                IRequest firstQueuedRequest = requestQueue.IsEmpty() ? null : requestQueue.Peek();
 
-                if (lastRequest != null && responseRequestId == lastRequest.id) {
+                if (firstQueuedRequest != null && responseRequestId == firstQueuedRequest.id) {
                     requestQueue.Dequeue();
                 }
 
