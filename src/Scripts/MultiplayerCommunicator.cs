@@ -220,10 +220,7 @@ public class MultiplayerCommunicator {
         return playerWithExpiredTime.
             Select(colorOfPlayerWithExpiredTime => PlayerIdForColor(colorOfPlayerWithExpiredTime)).
             SelectMany(playerIdWithExpiredTime => serverAccessPoint.SendTimeoutRequest(gameInfo.gameId, playerIdWithExpiredTime)).
-            Where(hasPlayerTimedOut => {
-                var expectedValueForTimedOutPlayer = true;
-                return hasPlayerTimedOut == expectedValueForTimedOutPlayer;
-            }).
+            Where(hasPlayerTimedOut => hasPlayerTimedOut).
             WithLatestFrom(playerWithExpiredTime, (_, colorOfPlayerWithExpiredTime) => colorOfPlayerWithExpiredTime).
             Select(GameModel.GameResultConverter.FromLosingPlayer).
             Select(gameResult => new GameModel.GameResultWithReason(gameResult, GameModel.EndGameType.TimeOut));
@@ -242,12 +239,10 @@ public class MultiplayerCommunicator {
             Select(_ => GameModel.GameResultConverter.FromWinningPlayer(gameInfo.userColor)).
             Select(gameResult => new GameModel.GameResultWithReason(gameResult, GameModel.EndGameType.Resign));
 
-        IObservable<GameModel.GameResultWithReason> combinedResults = UniRx.Observable.Merge(
+        return UniRx.Observable.Merge(
             resultWhenUserResigns,
             resultWhenOpponentResigns
         );
-        
-        return combinedResults;
     }
 
     private IObservable<GameModel.GameResultWithReason> ResultWhenGameIsDrawn() {
@@ -258,7 +253,7 @@ public class MultiplayerCommunicator {
         IObservable<DrawResponseData> drawWhenRequestIsMadeAndOpponentAccepts = receivedDrawResponseForThisGame.
             Where(response => response.draw && currentGameState.drawRequest == user.id);
 
-        IObservable<GameModel.GameResultWithReason> combinedResults = UniRx.Observable.Merge(
+        return UniRx.Observable.Merge(
             drawWhenUserAccepts.AsUnitObservable(),
             drawWhenRequestIsMadeAndOpponentAccepts.AsUnitObservable()
         )
@@ -266,8 +261,6 @@ public class MultiplayerCommunicator {
         .Delay(TimeSpan.FromSeconds(0.35))
         .Take(1)
         .Select(_ => new GameModel.GameResultWithReason(GameModel.GameResult.Draw, GameModel.EndGameType.DrawRequest));
-
-        return combinedResults;
     }
 
     private void StartUpdatingDrawState() {

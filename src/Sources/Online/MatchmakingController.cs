@@ -78,10 +78,9 @@ public class MatchmakingController
 					}
 					else
 					{
-						var result = server.otherPlayerJoinedGameResponse.Select(responseData => responseData.gameState).Where(joinedGameState =>
+						return server.otherPlayerJoinedGameResponse.Select(responseData => responseData.gameState).Where(joinedGameState =>
 							joinedGameState.uuid == gameState.uuid
 						);
-						return result;
 					}
 				}
 			).Take(1).Subscribe(gameState =>

@@ -161,8 +161,7 @@ public class ServerAccessPoint : IServerAccessPoint {
     }
 
     private Request<T> CreateRequestOfType<T>(RequestType type, T data) where T : IRequestData {
-        Request<T> request = new Request<T>(type.code, Guid.NewGuid().ToString(), serverState.currentTime, data);
-        return request;
+        return new Request<T>(type.code, Guid.NewGuid().ToString(), serverState.currentTime, data);
     }
 
     private IObservable<Response<T>> ReceivedResponseOfType<T>(ResponseType type) where T : IResponseData =>

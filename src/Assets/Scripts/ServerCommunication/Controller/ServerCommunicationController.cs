@@ -66,17 +66,14 @@ public class ServerCommunicationController {
 
     private Message CreateMessageWithRequests(IRequest[] requests) {
         Header header = new Header(version: AppInfo.serverVersion, udid: deviceIdProvider.uuid, sessionId: sessionId.ToString(), platform: configuration.platformId, debug: configuration.debug ? "1":"0");
-        Message message = new Message(header, requests);
-        return message;
+        return new Message(header, requests);
     }
 
     private JObject TryParseResponse(byte[] bytes) {
         try {
             byte[] decompressedBytes = dataCompressor.Decompress(bytes);
             string json = encoding.GetString(decompressedBytes);
-            JObject response = JObject.Parse(json);
-
-            return response;
+            return JObject.Parse(json);
         } catch (Exception exception) {
             LoggingService.provider.Log("Failed to parse server response");
             LoggingService.provider.LogException(exception);

@@ -5,8 +5,7 @@ public class PlayerColorSettingConverter : JsonConverter
 {
 	public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 	{
-		var serializedValue = ValueForSetting((PlayerColorSetting)value);
-		writer.WriteValue(serializedValue);
+		writer.WriteValue(ValueForSetting((PlayerColorSetting)value));
 	}
 
 	public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
@@ -40,7 +39,6 @@ public class PlayerColorSettingConverter : JsonConverter
 		{
 			return PlayerColorSetting.Undefined;
 		}
-		var intValue = Convert.ToInt32(value);
-		return intValue == 0 ? PlayerColorSetting.Black : PlayerColorSetting.White;
+		return Convert.ToInt32(value) == 0 ? PlayerColorSetting.Black : PlayerColorSetting.White;
 	}
 }
