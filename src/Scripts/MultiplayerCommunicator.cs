@@ -272,17 +272,17 @@ public class MultiplayerCommunicator {
             Where(_ => gameInfo.opponentId.Value != null && currentGameState.drawRequest == gameInfo.opponentId.Value).
             SelectMany(_ => serverAccessPoint.SendDrawRequest(gameInfo.gameId, false));
 
-        IObservable<DrawResponseData> emptyDrawState_userReceivesDrawAcceptance = receivedDrawResponseForThisGame.
+        IObservable<DrawResponseData> opponentRequestsDraw = receivedDrawResponseForThisGame.
             Where(response => response.draw && currentGameState.drawRequest == null);
 
-        IObservable<DrawResponseData> opponentHasRequestedDrawAndUserRejectsIt = receivedDrawResponseForThisGame.
+        IObservable<DrawResponseData> userHasRequestedDrawAndOpponentRejectsIt = receivedDrawResponseForThisGame.
             Where(response => !response.draw && currentGameState.drawRequest == user.id);
 
         IObservable<string> combinedResults = UniRx.Observable.Merge(
             sendDrawRequestWhenUserRequestsIt.Select(_ => user.id),
             sendDrawRejectionWhenUserPlaysAnotherMove.Select(_ => null as string),
-            emptyDrawState_userReceivesDrawAcceptance.Select(_ => gameInfo.opponentId.Value),
-            opponentHasRequestedDrawAndUserRejectsIt.Select(_ => null as string)
+            opponentRequestsDraw.Select(_ => gameInfo.opponentId.Value),
+            userHasRequestedDrawAndOpponentRejectsIt.Select(_ => null as string)
         );
 
         combinedResults.
