@@ -10,7 +10,7 @@ public interface IBoardViewModel
     GameProgress GetGameProgress();
     void DisplayFirstMove();
     void DisplayPreviousMove();
-    void DisplayNexMove();
+    void DisplayNextMove();
     void DisplayLastMove();
     void SelectedPromotePiece(PieceType pieceType);
     IObservable<PlayerColor> NeedsPromotePiece();

@@ -210,7 +210,7 @@ public class LocalGameViewModel
 
     public void NextMoveTapped()
     {
-        currentGame.boardViewModel.DisplayNexMove();
+        currentGame.boardViewModel.DisplayNextMove();
     }
 
     public void LastMoveTapped()

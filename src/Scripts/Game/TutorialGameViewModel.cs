@@ -106,7 +106,7 @@ public class TutorialGameViewModel
 
         if (didMoveIndexChange)
         {
-            boardViewModel.DisplayNexMove();
+            boardViewModel.DisplayNextMove();
         }
     }
 

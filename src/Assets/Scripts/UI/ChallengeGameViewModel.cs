@@ -98,7 +98,7 @@ public class ChallengeGameViewModel {
   public void NextMoveTapped() {
     var playedMovesCount = gameController.GetMoves().Count;
     if (boardViewModel.GetDisplayedMoveIndex() < playedMovesCount) {
-      boardViewModel.DisplayNexMove();
+      boardViewModel.DisplayNextMove();
     }
   }
 

@@ -183,7 +183,7 @@ public class BoardViewModel : IBoardViewModel
         displayedPiecePlacement.Value = moves[displayedMoveIndex].Perform(displayedPiecePlacement.Value, Direction.Backward);
     }
 
-    public void DisplayNexMove()
+    public void DisplayNextMove()
     {
         var moves = gameController.GetMoves();
         if (displayedMoveIndex >= moves.Count)
