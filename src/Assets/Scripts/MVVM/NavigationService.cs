@@ -174,7 +174,7 @@ class NavigationService
         })
         .Subscribe(matchmakingConfiguration =>
         {
-            var gamePGN = gameFactory.CrateNewGamePGN(matchmakingConfiguration.coloring);
+            var gamePGN = gameFactory.CreateNewGamePGN(matchmakingConfiguration.coloring);
             matchmakingController.StartLookingForOpponent(matchmakingConfiguration, gamePGN);
         })
         .AddTo(homeViewModel.disposables);

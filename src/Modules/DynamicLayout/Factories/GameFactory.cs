@@ -30,7 +30,7 @@ public class GameFactory {
     this.boardSetupGenerator = new BoardSetupGenerator(fenParser, boardColoringGenerator);
   }
 
-  public string CrateNewGamePGN(ColoringSetting coloringSetting) {
+  public string CreateNewGamePGN(ColoringSetting coloringSetting) {
     var boardState = boardSetupGenerator.GenerateSetupForSettings(coloringSetting);
     var gameSetupStateString = gameFormatter.FormatGameWithState(boardState);
     return gameSetupStateString;
