@@ -76,7 +76,7 @@ public class MailSender
         var exportText = CreateMailText(progress, gameResult);
         Debug.Log(exportText);
         var escaped = WWW.EscapeURL(exportText).Replace("+", "%20");
-        string gmailbodyFlag = "mailto:?subject=PGNMoves&body=%0D%0A" + escaped;
-        Application.OpenURL(gmailbodyFlag);
+        string mailtoUrl = "mailto:?subject=PGNMoves&body=%0D%0A" + escaped;
+        Application.OpenURL(mailtoUrl);
     }
 }

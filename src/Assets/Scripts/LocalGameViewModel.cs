@@ -148,11 +148,11 @@ public class LocalGameViewModel
         game.AsObservable().Select(game => game.boardViewModel);
 
     public IObservable<PlayerColor> needsPromotePiece => boardViewModel
-        .Select(boardViewModelObservable => boardViewModelObservable.NeedsPromotePiece())
+        .Select(currentViewModel => currentViewModel.NeedsPromotePiece())
         .Switch();
 
     public IObservable<CapturedInfo> allCapturedPieces => boardViewModel
-        .Select(boardViewModelObservable => boardViewModelObservable.GetDisplayedPiecePlacement())
+        .Select(currentViewModel => currentViewModel.GetDisplayedPiecePlacement())
         .Switch()
         .DistinctUntilChanged(displayedPiecePlacement => displayedPiecePlacement.GetPiecesOnBoard().Count)
         .Select(displayedPiecePlacement => CapturedInfo.From(displayedPiecePlacement.GetAllPieces(),
@@ -291,7 +291,7 @@ public class LocalGameViewModel
 
     private void ListenGameEnd()
     {
-        boardViewModel.Select(currentGameModel => currentGameModel.GameResultObservable())
+        boardViewModel.Select(currentViewModel => currentViewModel.GameResultObservable())
             .Switch()
             .DistinctUntilChanged()
             .Where(resultWithReason => resultWithReason.result != GameResult.Open)

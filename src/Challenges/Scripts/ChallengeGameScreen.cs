@@ -126,8 +126,8 @@ public class ChallengeGameScreen : BravaNex.UIKit.Screen {
 		nextMoveTapView.rectTransform.AnchorToStretchInParent();
 		nextMoveTapView.backgroundColor = ThemeColor.clear;
 
-		var observablePointerDown = nextMoveTapView.gameObject.AddComponent<ObservablePointerClickTrigger>();
-		nextMoveTapped = observablePointerDown.OnPointerClickAsObservable();
+		var tapTrigger = nextMoveTapView.gameObject.AddComponent<ObservablePointerClickTrigger>();
+		nextMoveTapped = tapTrigger.OnPointerClickAsObservable();
 
 		nextMoveTapView.gameObject.SetActive(false);
 

@@ -128,14 +128,14 @@ public class TutorialGameViewModel
 
     private void AdjustNextMoveSoItLooksLikeItWasNotPlayed(Dictionary<TurnInfo, MoveInfo> dict)
     {
-      var nextMoveInfo =
+      var nextMoveTurn =
           dict.First(turnInfo_moveInfo => turnInfo_moveInfo.Value.isNextMove).Key;
-      var otherPlayedMoveInfo = new TurnInfo(
-          nextMoveInfo.phase == TurnPhase.Action ? nextMoveInfo.currentPlayer : nextMoveInfo.currentPlayer.Opposite(),
-          nextMoveInfo.phase == TurnPhase.Action ? TurnPhase.Reaction : TurnPhase.Action
+      var otherPlayedMoveTurn = new TurnInfo(
+          nextMoveTurn.phase == TurnPhase.Action ? nextMoveTurn.currentPlayer : nextMoveTurn.currentPlayer.Opposite(),
+          nextMoveTurn.phase == TurnPhase.Action ? TurnPhase.Reaction : TurnPhase.Action
           );
-      dict[nextMoveInfo] = CorrectedMoveInfo(
-        dict[nextMoveInfo], nextMoveInfo.phase, dict[otherPlayedMoveInfo].color
+      dict[nextMoveTurn] = CorrectedMoveInfo(
+        dict[nextMoveTurn], nextMoveTurn.phase, dict[otherPlayedMoveTurn].color
       );
     }
 }

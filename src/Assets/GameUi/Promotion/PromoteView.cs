@@ -164,8 +164,8 @@ public class PromoteView : View {
         var spacingTotal = spacingPieceSize + paddingLeft + paddingRight + paddingTopBottom + spacingBig;
 
         var viewWidth = rectTransform.rect.width;
-        var notPromoteWidth = 668;
-        var scaleFactor = (viewWidth - spacingTotal) / (notPromoteWidth - spacingTotal);
+        var referenceWidth = 668;
+        var scaleFactor = (viewWidth - spacingTotal) / (referenceWidth - spacingTotal);
 
         var buttonsCount = promoteButtonsContainer.transform.childCount;
 

@@ -230,12 +230,12 @@ public class PopupEndMenuScreen:BravaNex.UIKit.Screen {
         this.frameView.rectTransform.SetOffset(ReferencePoint.TopLeft, ReferencePoint.TopLeft, backgroundView.rectTransform, Vector2.zero);
         
         //win/lose gradient and texts
-        Vector2 winSymbolSize=new Vector2(454, 77);
-        this.winLoseGradient.rectTransform.SetDimensionValues(winSymbolSize);
+        Vector2 winLoseGradientSize=new Vector2(454, 77);
+        this.winLoseGradient.rectTransform.SetDimensionValues(winLoseGradientSize);
         this.winLoseGradient.rectTransform.SetOffset(ReferencePoint.Top, ReferencePoint.Top, this.backgroundView.rectTransform, new Vector2(0, -190));
-        this.gameEndText.rectTransform.SetDimensionValues(winSymbolSize);
+        this.gameEndText.rectTransform.SetDimensionValues(winLoseGradientSize);
         this.gameEndText.rectTransform.SetOffset(ReferencePoint.Center, ReferencePoint.Center, this.winLoseGradient.rectTransform, Vector2.zero);
-        this.gameEndSubtext.rectTransform.SetDimensionValues(winSymbolSize/2);
+        this.gameEndSubtext.rectTransform.SetDimensionValues(winLoseGradientSize/2);
         this.gameEndSubtext.rectTransform.SetOffset(ReferencePoint.Top, ReferencePoint.Bottom, this.winLoseGradient.rectTransform, new Vector2(0, -5));
         
         switch (winSymbolType) {
