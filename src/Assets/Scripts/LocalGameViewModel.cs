@@ -167,8 +167,8 @@ public class LocalGameViewModel
                 var playersReaction = movesDict[new TurnInfo(playerColor, TurnPhase.Reaction)];
                 var playersAction = movesDict[new TurnInfo(playerColor, TurnPhase.Action)];
                 var opponentsReaction =
-                    movesDict[new TurnInfo((PlayerColor) ((int) (playerColor + 1) % 2), TurnPhase.Reaction)];
-                var opponentsAction = movesDict[new TurnInfo((PlayerColor) ((int) (playerColor + 1) % 2), TurnPhase.Action)];
+                    movesDict[new TurnInfo(playerColor.Opposite(), TurnPhase.Reaction)];
+                var opponentsAction = movesDict[new TurnInfo(playerColor.Opposite(), TurnPhase.Action)];
                 return new Tuple<MoveInfo, MoveInfo, MoveInfo, MoveInfo>(
                     playersReaction,
                     playersAction,

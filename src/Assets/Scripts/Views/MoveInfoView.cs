@@ -70,10 +70,9 @@ class MoveInfoView : View
 
   public void UpdateWith(MoveInfo moveInfo)
   {
-    const bool true_ = true;
     string xString = "  X";
 
-    bool isMoveTextEmptyAndMoveAlreadyPlayed = moveInfo.text == string.Empty && moveInfo.isMovePlayed == true_;
+    bool isMoveTextEmptyAndMoveAlreadyPlayed = moveInfo.text == string.Empty && moveInfo.isMovePlayed;
     string displayText = isMoveTextEmptyAndMoveAlreadyPlayed ? xString : moveInfo.text;
     bool isEmptyMoveAfterEmptyMove = isMoveTextEmptyAndMoveAlreadyPlayed && textView.text == xString;
     bool isNewEmptyMove = textView.text == string.Empty && isMoveTextEmptyAndMoveAlreadyPlayed;
