@@ -20,11 +20,11 @@ class SquareView : View {
     }
 
     public IObservable<Unit> pointerDown {
-        get { return Observable.AsUnitObservable(pointerDownTrigger.OnPointerDownAsObservable()); }
+        get { return pointerDownTrigger.OnPointerDownAsObservable().AsUnitObservable(); }
     }
 
     public IObservable<Unit> droppedOn {
-        get { return Observable.AsUnitObservable(dropTrigger.OnDropAsObservable()); }
+        get { return dropTrigger.OnDropAsObservable().AsUnitObservable(); }
     }
 
     public override void Initialize() {

@@ -33,11 +33,11 @@ public class PromoteView : View {
 
     public IObservable<GameModel.PieceType> promotePieceType {
         get {
-            return Observable.Merge<GameModel.PieceType>(
-                Observable.Select<UniRx.Unit, GameModel.PieceType>(rookButton.OnClickAsObservable(), _ => GameModel.PieceType.Rook),
-                Observable.Select<UniRx.Unit, GameModel.PieceType>(knightButton.OnClickAsObservable(), _ => GameModel.PieceType.Knight),
-                Observable.Select<UniRx.Unit, GameModel.PieceType>(bishopButton.OnClickAsObservable(), _ => GameModel.PieceType.Bishop),
-                Observable.Select<UniRx.Unit, GameModel.PieceType>(queenButton.OnClickAsObservable(), _ => GameModel.PieceType.Queen));
+            return Observable.Merge(
+                rookButton.OnClickAsObservable().Select(_ => GameModel.PieceType.Rook),
+                knightButton.OnClickAsObservable().Select(_ => GameModel.PieceType.Knight),
+                bishopButton.OnClickAsObservable().Select(_ => GameModel.PieceType.Bishop),
+                queenButton.OnClickAsObservable().Select(_ => GameModel.PieceType.Queen));
         }
     }
 
