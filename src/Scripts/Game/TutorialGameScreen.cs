@@ -205,7 +205,7 @@ public class TutorialGameScreen : BravaNex.UIKit.Screen
         var buttonsInRow = buttonsContainer.transform.childCount;
 
         var buttonHeight = 1.7f * buttonsContainer.rectTransform.rect.height;
-        var buttonWidth = 1.0068965f * buttonHeight;
+        var buttonWidth = 146f / 145f * buttonHeight;
         var spacing = (buttonsContainer.rectTransform.rect.width - buttonsInRow * buttonWidth) /
           (buttonsInRow - 1);
 

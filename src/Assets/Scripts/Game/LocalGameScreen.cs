@@ -393,7 +393,7 @@ class LocalGameScreen : BravaNex.UIKit.Screen
 
         var bottomButtonsCount = bottomButtonsContainer.transform.childCount;
         var maxButtonHeight = 1.7f * bottomButtonsContainer.rectTransform.rect.height;
-        var maxButtonWidth = 1.0068965f * maxButtonHeight;
+        var maxButtonWidth = 146f / 145f * maxButtonHeight;
         var optimalSpace = (bottomButtonsContainer.rectTransform.rect.width - bottomButtonsCount * maxButtonWidth) / (bottomButtonsCount - 1);
         bottomButtonsLayoutGroup.padding.top = 15;
         bottomButtonsLayoutGroup.cellSize = new Vector2(maxButtonWidth, maxButtonHeight);
