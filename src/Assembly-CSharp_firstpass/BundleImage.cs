@@ -177,7 +177,7 @@ public class BundleImage
 
 	public static BundleImage profileButtonLeaderboard = new BundleImage(profileTab + "Leaderboard_Button");
 
-	public static BundleImage profileDeviderGradiet = new BundleImage(profileTab + "DividerGradient");
+	public static BundleImage profileDividerGradient = new BundleImage(profileTab + "DividerGradient");
 
 	public static BundleImage leaderboardRow = new BundleImage(profileTab + "Leaderboard_Row");
 

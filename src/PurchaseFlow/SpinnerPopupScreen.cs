@@ -55,7 +55,7 @@ public class SpinnerPopupScreen : BravaNex.UIKit.Screen
 
         imageDividerGradient = UIObject.CreateUIElementWithComponent<Image>("DividerImage");
         imageDividerGradient.rectTransform.SetParent(view.rectTransform);
-        imageDividerGradient.sprite = Bundle.SpriteFor(BundleImage.profileDeviderGradiet);
+        imageDividerGradient.sprite = Bundle.SpriteFor(BundleImage.profileDividerGradient);
 
         View buttonView = UIObject.CreateUIElement<View>("CancelButtonView");
         buttonView.rectTransform.SetParent(view.rectTransform);

@@ -55,7 +55,7 @@ public class IAPOfferView : View {
 
         imageDividerGradient = UIObject.CreateUIElementWithComponent<Image>("Divider");
         imageDividerGradient.rectTransform.SetParent(rectTransform);
-        imageDividerGradient.sprite = Bundle.SpriteFor(BundleImage.profileDeviderGradiet);        
+        imageDividerGradient.sprite = Bundle.SpriteFor(BundleImage.profileDividerGradient);        
         #endregion
 
         #region Layout

@@ -99,7 +99,7 @@ public class IAPScreen : BravaNex.UIKit.Screen {
 
         imageDividerGradient = UIObject.CreateUIElementWithComponent<Image>("DividerImage");
         imageDividerGradient.rectTransform.SetParent(view.rectTransform);
-        imageDividerGradient.sprite = Bundle.SpriteFor(BundleImage.profileDeviderGradiet);
+        imageDividerGradient.sprite = Bundle.SpriteFor(BundleImage.profileDividerGradient);
 
         offer6SlotsView = UIObject.CreateUIElement<IAPOfferView>("OfferView");
         offer6SlotsView.rectTransform.SetParent(view.rectTransform);
