@@ -298,12 +298,12 @@ public class BundleImage
 
 	public static BundleImage PromotedPawn(GameModel.PlayerColor playerColor, PieceSet pieceSet)
 	{
-		string text = PieceSetFolder(pieceSet);
+		string folder = PieceSetFolder(pieceSet);
 		if (playerColor == GameModel.PlayerColor.White)
 		{
-			return new BundleImage(text + "GS_WhitePawn");
+			return new BundleImage(folder + "GS_WhitePawn");
 		}
-		return new BundleImage(text + "GS_BlackPawn");
+		return new BundleImage(folder + "GS_BlackPawn");
 	}
 
 	public static BundleImage PromotePawnBackground(GameModel.PlayerColor playerColor, PieceSet pieceSet)
@@ -312,47 +312,47 @@ public class BundleImage
 		{
 			return pawnRing;
 		}
-		string text = PieceSetFolder(pieceSet);
+		string folder = PieceSetFolder(pieceSet);
 		if (playerColor == GameModel.PlayerColor.White)
 		{
-			return new BundleImage(text + "GS_WhiteCircle");
+			return new BundleImage(folder + "GS_WhiteCircle");
 		}
-		return new BundleImage(text + "GS_BlackCircle");
+		return new BundleImage(folder + "GS_BlackCircle");
 	}
 
 	public static BundleImage SelectedPieceIndicator(PieceSet pieceSet)
 	{
-		string text = PieceSetFolder(pieceSet);
-		return new BundleImage(text + "SelectedPieceIndicator");
+		string folder = PieceSetFolder(pieceSet);
+		return new BundleImage(folder + "SelectedPieceIndicator");
 	}
 
 	public static BundleImage PieceBackground(GameModel.PlayerColor playerColor, PieceSet pieceSet)
 	{
-		string text = PieceSetFolder(pieceSet);
+		string folder = PieceSetFolder(pieceSet);
 		if (playerColor == GameModel.PlayerColor.White)
 		{
-			return new BundleImage(text + "Background_White");
+			return new BundleImage(folder + "Background_White");
 		}
-		return new BundleImage(text + "Background_Black");
+		return new BundleImage(folder + "Background_Black");
 	}
 
 	public static BundleImage PieceFill(GameModel.Piece piece, PieceSet pieceSet)
 	{
-		string text = PieceSetFolder(pieceSet);
+		string folder = PieceSetFolder(pieceSet);
 		switch (piece.PieceType)
 		{
 			case GameModel.PieceType.King:
-				return new BundleImage(text + "King_Fill");
+				return new BundleImage(folder + "King_Fill");
 			case GameModel.PieceType.Queen:
-				return new BundleImage(text + "Queen_Fill");
+				return new BundleImage(folder + "Queen_Fill");
 			case GameModel.PieceType.Bishop:
-				return new BundleImage(text + "Bishop_Fill");
+				return new BundleImage(folder + "Bishop_Fill");
 			case GameModel.PieceType.Knight:
-				return new BundleImage(text + "Knight_Fill");
+				return new BundleImage(folder + "Knight_Fill");
 			case GameModel.PieceType.Rook:
-				return new BundleImage(text + "Rook_Fill");
+				return new BundleImage(folder + "Rook_Fill");
 			case GameModel.PieceType.Pawn:
-				return new BundleImage(text + "Pawn_Fill");
+				return new BundleImage(folder + "Pawn_Fill");
 			default:
 				return null;
 		}
@@ -360,21 +360,21 @@ public class BundleImage
 
 	public static BundleImage PieceOutline(GameModel.Piece piece, PieceSet pieceSet)
 	{
-		string text = PieceSetFolder(pieceSet);
+		string folder = PieceSetFolder(pieceSet);
 		switch (piece.PieceType)
 		{
 			case GameModel.PieceType.King:
-				return new BundleImage(text + "King_Outline");
+				return new BundleImage(folder + "King_Outline");
 			case GameModel.PieceType.Queen:
-				return new BundleImage(text + "Queen_Outline");
+				return new BundleImage(folder + "Queen_Outline");
 			case GameModel.PieceType.Bishop:
-				return new BundleImage(text + "Bishop_Outline");
+				return new BundleImage(folder + "Bishop_Outline");
 			case GameModel.PieceType.Knight:
-				return new BundleImage(text + "Knight_Outline");
+				return new BundleImage(folder + "Knight_Outline");
 			case GameModel.PieceType.Rook:
-				return new BundleImage(text + "Rook_Outline");
+				return new BundleImage(folder + "Rook_Outline");
 			case GameModel.PieceType.Pawn:
-				return new BundleImage(text + "Pawn_Outline");
+				return new BundleImage(folder + "Pawn_Outline");
 			default:
 				return null;
 		}
@@ -382,21 +382,21 @@ public class BundleImage
 
 	public static BundleImage Square(GameModel.SquareColor squareColor, SquareSet squareSet)
 	{
-		string text = SquareSetFolder(squareSet);
+		string folder = SquareSetFolder(squareSet);
 		switch (squareColor)
 		{
 			case GameModel.SquareColor.Blue:
-				return new BundleImage(text + "BlueSquare");
+				return new BundleImage(folder + "BlueSquare");
 			case GameModel.SquareColor.Green:
-				return new BundleImage(text + "GreenSquare");
+				return new BundleImage(folder + "GreenSquare");
 			case GameModel.SquareColor.Orange:
-				return new BundleImage(text + "OrangeSquare");
+				return new BundleImage(folder + "OrangeSquare");
 			case GameModel.SquareColor.Purple:
-				return new BundleImage(text + "PurpleSquare");
+				return new BundleImage(folder + "PurpleSquare");
 			case GameModel.SquareColor.Red:
-				return new BundleImage(text + "RedSquare");
+				return new BundleImage(folder + "RedSquare");
 			case GameModel.SquareColor.Yellow:
-				return new BundleImage(text + "YellowSquare");
+				return new BundleImage(folder + "YellowSquare");
 			default:
 				return null;
 		}
