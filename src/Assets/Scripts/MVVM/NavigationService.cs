@@ -181,7 +181,7 @@ class NavigationService
 
         matchmakingController.onlineGameReady
         .Select(gameState => gameFactory.CreateOnlineGame(gameState, gameRepository))
-        .Do(gameState => gameRepository.AddOnlineGameToActiveMatches(gameState))
+        .Do(onlineGame => gameRepository.AddOnlineGameToActiveMatches(onlineGame))
         .Delay(TimeSpan.FromMilliseconds(350))
         .Subscribe(onlineGame =>
         {
@@ -353,11 +353,11 @@ class NavigationService
             }
         });
         var drawOfferStatus = game.online ? currentDrawOfferStatus : Observable.Return(DrawOfferStatus.NoOffer);
-        var areResignAndAbortEnabled = game.online ? (game.info.opponentId.Select(opponentId => opponentId == null)) : Observable.Return(true);
-        var isResignEnabled = areResignAndAbortEnabled.Select(abort => !abort);
-        var isAbortEnabled = areResignAndAbortEnabled.Select(abort => !abort);
-        var resumeEnabled = Observable.Return(!game.online);
-        var popupMenu = new PopupMenuScreen(drawOfferStatus, resumeEnabled, areResignAndAbortEnabled, isResignEnabled, isAbortEnabled);
+        var isAbortEnabled = game.online ? (game.info.opponentId.Select(opponentId => opponentId == null)) : Observable.Return(true);
+        var isResignEnabled = isAbortEnabled.Select(abortEnabled => !abortEnabled);
+        var isDrawEnabled = isAbortEnabled.Select(abortEnabled => !abortEnabled);
+        var isResetEnabled = Observable.Return(!game.online);
+        var popupMenu = new PopupMenuScreen(drawOfferStatus, isResetEnabled, isAbortEnabled, isResignEnabled, isDrawEnabled);
         popupMenu.AssembleViewIfNeeded();
         Observable.Merge(popupMenu.closeTapped, popupMenu.drawTapped, popupMenu.resignTapped, popupMenu.resetGame, popupMenu.resumeTapped)
         .Subscribe(_ =>
