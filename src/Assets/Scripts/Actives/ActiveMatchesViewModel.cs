@@ -96,11 +96,11 @@ public class ActiveMatchesViewModel
         var sharedTime = game.gameController.clockTime.Share();
 
         var playerTime = sharedTime.Select(playerTime_opponentTime => playerTime_opponentTime.Item1);
-        var opponentTime = sharedTime.Select(playertime_opponentTime => playertime_opponentTime.Item2);
+        var opponentTime = sharedTime.Select(playerTime_opponentTime => playerTime_opponentTime.Item2);
 
         var activePlayerChanged = game.gameController.activePlayerChanged.StartWith(Unit.Default)
             .Select(_ => game.gameController.boardState.CurrentPlayer);
-        var isMyTurnObservable = activePlayerChanged.Select(playerColor => playerColor != game.info.userColor);
+        var isOpponentsTurn = activePlayerChanged.Select(playerColor => playerColor != game.info.userColor);
 
 
         var opponentNameOrPlaceholder = game.info.opponentId.Select(opponentId =>
@@ -127,7 +127,7 @@ public class ActiveMatchesViewModel
             opponentName: opponentNameOrPlaceholder,
             playerTime: playerTime,
             opponentTime: opponentTime,
-            isOpponentsTurn: isMyTurnObservable,
+            isOpponentsTurn: isOpponentsTurn,
             isLocalGame: !game.online,
             isGameFinished: isGameFinished
             );
