@@ -12,7 +12,7 @@ public class ProfileView : View {
     private TextMeshProUGUI textUserID;
     private TextMeshProUGUI textPlayerName;
     private Button iapButton;
-    private Button leaderboarButton;
+    private Button leaderboardButton;
 
     public ProfileView() : base() {}
     public override void Initialize() {
@@ -51,8 +51,8 @@ public class ProfileView : View {
         this.textPlayerName.gameObject.SetActive(false);
         this.iapButton = CreateButton(rectTransform, "IAPButton");
         iapButton.GetComponent<Image>().sprite = Bundle.SpriteFor(BundleImage.profileButtonIAP);
-        this.leaderboarButton = CreateButton(rectTransform, "LeaderboardButton");
-        leaderboarButton.GetComponent<Image>().sprite = Bundle.SpriteFor(BundleImage.profileButtonLeaderboard);
+        this.leaderboardButton = CreateButton(rectTransform, "LeaderboardButton");
+        leaderboardButton.GetComponent<Image>().sprite = Bundle.SpriteFor(BundleImage.profileButtonLeaderboard);
         var layoutController = gameObject.AddComponent<FullControlLayoutGroup>();
         layoutController.onLayoutUpdate.AsObservable().Subscribe((_) => {
             UpdateLayout();
@@ -65,7 +65,7 @@ public class ProfileView : View {
         viewModel.userId.Subscribe((userId) => {
             this.textUserID.text = userId;
         }).AddTo(this);
-        leaderboarButton.OnClickAsObservable().Subscribe((_) => {
+        leaderboardButton.OnClickAsObservable().Subscribe((_) => {
             viewModel.leaderboardButtonTapped.OnNext(Unit.Default);
         }).AddTo(this);
         iapButton.OnClickAsObservable().Subscribe((_) => {
@@ -91,7 +91,7 @@ public class ProfileView : View {
         var buttonSize = new Vector2(181, 181);
         iapButton.image.rectTransform.SetDimensionValues(buttonSize);
         iapButton.image.rectTransform.SetOffset(ReferencePoint.Top, ReferencePoint.Bottom, textUserID.rectTransform, new Vector2(-74, -50));
-        leaderboarButton.image.rectTransform.SetDimensionValues(buttonSize);
-        leaderboarButton.image.rectTransform.SetOffset(ReferencePoint.Top, ReferencePoint.Bottom, textUserID.rectTransform, new Vector2(74, -50));
+        leaderboardButton.image.rectTransform.SetDimensionValues(buttonSize);
+        leaderboardButton.image.rectTransform.SetOffset(ReferencePoint.Top, ReferencePoint.Bottom, textUserID.rectTransform, new Vector2(74, -50));
     }
 }
