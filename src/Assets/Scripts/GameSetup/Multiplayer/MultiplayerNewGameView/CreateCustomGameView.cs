@@ -74,20 +74,20 @@ public class CreateCustomGameView : View
     {
         this.viewModel = viewModel;
 
-        var locationScopeSettings =
+        var locationScopeImages =
             viewModel.locationScopeSettings.Select(BundleImage.LocationScopeOption).ToList();
-        this.collectionViewGameScope.dataSource = new GameSettingCollectionViewDataSourceImages(locationScopeSettings);
+        this.collectionViewGameScope.dataSource = new GameSettingCollectionViewDataSourceImages(locationScopeImages);
         this.collectionViewGameScope.ReloadData();
         
         this.collectionViewTimerOptions.dataSource = new GameSettingCollectionViewDataSourceStrings(viewModel.TimerSettingStrings());
         this.collectionViewTimerOptions.ReloadData();
         
-        var boardColoringSettings = viewModel.boardColoringSettings.Select(BundleImage.BoardColoringOption).ToList();
-        this.collectionViewBoardColoring.dataSource = new GameSettingCollectionViewDataSourceImages(boardColoringSettings);
+        var boardColoringImages = viewModel.boardColoringSettings.Select(BundleImage.BoardColoringOption).ToList();
+        this.collectionViewBoardColoring.dataSource = new GameSettingCollectionViewDataSourceImages(boardColoringImages);
         this.collectionViewBoardColoring.ReloadData();
 
-        var rankedSettings = viewModel.rankedSettings.Select(BundleImage.RankedOption).ToList();
-        this.collectionViewRanked.dataSource = new GameSettingCollectionViewDataSourceImages(rankedSettings);
+        var rankedImages = viewModel.rankedSettings.Select(BundleImage.RankedOption).ToList();
+        this.collectionViewRanked.dataSource = new GameSettingCollectionViewDataSourceImages(rankedImages);
         this.collectionViewRanked.ReloadData();
 
         this.collectionViewList.ForEach(element => element.SetParentScrollRect(parentScrollRect));
@@ -159,9 +159,9 @@ public class CreateCustomGameView : View
 
         float parentWidth = rectTransform.rect.size.x;
 
-        int maximumWidth = 181;
+        int rowHeight = 181;
 
-        Vector2 cellSize = new Vector2(parentWidth, maximumWidth);
+        Vector2 cellSize = new Vector2(parentWidth, rowHeight);
 
         int padding = (int)(parentWidth - optionSquareSize) / 2;
 
@@ -172,11 +172,11 @@ public class CreateCustomGameView : View
 
         int wantedSpacing = 9;
 
-        int spacing = wantedSpacing - (maximumWidth - optionSquareSize);
+        int spacing = wantedSpacing - (rowHeight - optionSquareSize);
 
         collectionViewsLayoutGroup.spacing = new Vector2(0, spacing);
 
-        collectionViewsContainer.rectTransform.SetDimensionValues(new Vector2(parentWidth, maximumWidth * collectionViewsContainer.transform.childCount));
+        collectionViewsContainer.rectTransform.SetDimensionValues(new Vector2(parentWidth, rowHeight * collectionViewsContainer.transform.childCount));
         collectionViewsContainer.rectTransform.SetOffset(ReferencePoint.Center, ReferencePoint.Center, selectionFrame.rectTransform, new Vector2(0, -wantedSpacing));
 
         this.acceptButton.image.rectTransform.SetDimensionValues(new Vector2(171, 170));

@@ -50,8 +50,8 @@ public class SettingsView : View {
         var squareSetCollectionViewDataSource = new GameSettingCollectionViewDataSourceImages(squareSetIcons);
         this.collectionViewSquareSets.dataSource = squareSetCollectionViewDataSource;
 
-        var hintOptions = viewModel.hintOptions.Select(BundleImage.HintOptionsIcon).ToList();
-        var hintCollectionViewDataSource = new GameSettingCollectionViewDataSourceImages(hintOptions);
+        var hintIcons = viewModel.hintOptions.Select(BundleImage.HintOptionsIcon).ToList();
+        var hintCollectionViewDataSource = new GameSettingCollectionViewDataSourceImages(hintIcons);
         this.collectionViewHints.dataSource = hintCollectionViewDataSource;
 
         collectionViews.ForEach((collectionView) => {
