@@ -57,22 +57,22 @@ public class LoadingScreen : BravaNex.UIKit.Screen
         float fadeIn = 1;
         float fadeOut = 1;
 
-        Sequence sequence0 = DOTween.Sequence();
-        sequence0.Insert(0f, backgroundView.canvasGroup.DOFade(1, fadeIn));
-        sequence0.Insert(0f, cyraTro.DOFade(1, fadeIn));
-        sequence0.Insert(0f, award.DOFade(1, fadeIn));
-        sequence0.Insert(0f, colourChess.DOFade(1, fadeIn));
+        Sequence fadeInSequence = DOTween.Sequence();
+        fadeInSequence.Insert(0f, backgroundView.canvasGroup.DOFade(1, fadeIn));
+        fadeInSequence.Insert(0f, cyraTro.DOFade(1, fadeIn));
+        fadeInSequence.Insert(0f, award.DOFade(1, fadeIn));
+        fadeInSequence.Insert(0f, colourChess.DOFade(1, fadeIn));
 
-        Sequence sequence1 = DOTween.Sequence();
-        sequence1.Insert(0f, backgroundView.canvasGroup.DOFade(0, fadeOut));
-        sequence1.Insert(0f, cyraTro.DOFade(0, fadeOut));
-        sequence1.Insert(0f, award.DOFade(0, fadeOut));
-        sequence1.Insert(0f, colourChess.DOFade(0, fadeOut));
+        Sequence fadeOutSequence = DOTween.Sequence();
+        fadeOutSequence.Insert(0f, backgroundView.canvasGroup.DOFade(0, fadeOut));
+        fadeOutSequence.Insert(0f, cyraTro.DOFade(0, fadeOut));
+        fadeOutSequence.Insert(0f, award.DOFade(0, fadeOut));
+        fadeOutSequence.Insert(0f, colourChess.DOFade(0, fadeOut));
 
         Sequence sequence = DOTween.Sequence();
-        sequence.Append(sequence0);
+        sequence.Append(fadeInSequence);
         sequence.AppendInterval(0.5f);
-        sequence.Append(sequence1);
+        sequence.Append(fadeOutSequence);
         sequence.Play().OnComplete(() => completion());
     }
 
