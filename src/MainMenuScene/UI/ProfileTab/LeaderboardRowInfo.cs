@@ -5,11 +5,11 @@ public class LeaderboardRowInfo
 	public int rating;
 	public bool isUserData;
 
-	public LeaderboardRowInfo(int index, LeaderboardPlayerData playerData, string userID)
+	public LeaderboardRowInfo(int index, LeaderboardPlayerData playerData, string currentUserID)
 	{
 		rank = playerData.rank + 1;
 		this.userID = playerData.userId;
 		rating = (int)playerData.rating;
-		isUserData = playerData.userId == userID;
+		isUserData = playerData.userId == currentUserID;
 	}
 }
