@@ -28,7 +28,7 @@ public class ColourChessCollectionView : CollectionView
     {
         Vector2 cellOffset = (layout.spacing + layout.cellSize) * index;
 
-        cellOffset = (int)scrollAxis == 0 ? new Vector2(cellOffset.x, 0) : new Vector2(0, cellOffset.y);
+        cellOffset = scrollAxis == ScrollAxis.Horizontal ? new Vector2(cellOffset.x, 0) : new Vector2(0, cellOffset.y);
 
         SetNormalizedPosition(NormalizeOffset(cellOffset), false);
     }
@@ -37,14 +37,14 @@ public class ColourChessCollectionView : CollectionView
     {
         Vector2 offset = DenormalizeOffset(scrollRect.normalizedPosition);
 
-        float scrollAxisOffset = (int) scrollAxis == 0 ? offset.x : offset.y;
-        float cellSize = (int)scrollAxis == 0 ? layout.cellSize.x : layout.cellSize.y;
-        float layoutSpacing = (int)scrollAxis == 0 ? layout.spacing.x : layout.spacing.y;
+        float scrollAxisOffset = scrollAxis == ScrollAxis.Horizontal ? offset.x : offset.y;
+        float cellSize = scrollAxis == ScrollAxis.Horizontal ? layout.cellSize.x : layout.cellSize.y;
+        float layoutSpacing = scrollAxis == ScrollAxis.Horizontal ? layout.spacing.x : layout.spacing.y;
         
 
         int indexOfFocusElement = (int)(scrollAxisOffset + (cellSize / 2)) / (int)(cellSize + layoutSpacing);
 
-        int maximumIndex = (int)(this.dataSource.NumberOfItemsForCollectionView(this) - 1);
+        int maximumIndex = this.dataSource.NumberOfItemsForCollectionView(this) - 1;
 
         return Mathf.Clamp(indexOfFocusElement, 0, maximumIndex);
     }
