@@ -182,7 +182,7 @@ public class CustomGameSettingCellWithText : CollectionViewCell
         buttonText.enableAutoSizing = true;
         buttonText.fontSizeMin = 1;
         buttonText.fontSize = fontSize;
-        buttonText.fontSizeMax = 35;
+        buttonText.fontSizeMax = fontSize;
         buttonText.lineSpacing = -fontSize;
         buttonText.alignment = TMPro.TextAlignmentOptions.Center;
         buttonText.color = ThemeColor.blue;
