@@ -38,10 +38,8 @@ public class ActiveMatchesViewModel
                     localGamesContentChanged)
                 .StartWith(Unit.Default);
 
-            var sortGamesAfterFirstNotification = merge
+            return merge
                 .Do(_ => sortedGames = this.SortGames());
-            
-            return sortGamesAfterFirstNotification;
         }
     }
 
@@ -65,28 +63,24 @@ public class ActiveMatchesViewModel
 
         var onlineGames = SortGameSet(gameRepository.onlineGames);
 
-        var resultingList = onlineGames.Concat(localGames).ToList();
-        return resultingList;
+        return onlineGames.Concat(localGames).ToList();
     }
 
     private IEnumerable<Game> SortGameSet(ReactiveCollection<Game> gameCollection)
     {
-        var games = gameCollection.GroupBy(game => game.gameController.IsPlayersTurn())
+        return gameCollection.GroupBy(game => game.gameController.IsPlayersTurn())
             .OrderByDescending(group => group.Key)
             .Select(group => SortGroup(group))
             .SelectMany(group => group);
-
-        return games;
     }
 
     private IOrderedEnumerable<Game> SortGroup(IGrouping<bool, Game> group)
     {
-        var games = group.OrderBy(game =>
+        return group.OrderBy(game =>
         {
             var currentTimes = game.gameController.GetProgress().clockTimes;
             return game.info.userColor == PlayerColor.White ? currentTimes.white : currentTimes.black;
         });
-        return games;
     }
 
     public IObservable<Game> gameTapped = new Subject<Game>();

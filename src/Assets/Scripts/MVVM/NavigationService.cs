@@ -60,8 +60,7 @@ class NavigationService
         var websocket = new ObservableWebSocket(AppInfo.serverURL);
         var reachability = new Reachability();
         var connectionController = new ConnectionController(websocket, scheduledEventsEmitter, applicationEvents, reachability, ConnectionConfiguration.Default);
-        var serverCommunicationConfiguration = ServerCommunicationConfiguration.Default;
-        serverCommunicationController = new ServerCommunicationController(websocket, new DataCompressor(), deviceIdProvider, scheduledEventsEmitter, serverCommunicationConfiguration);
+        serverCommunicationController = new ServerCommunicationController(websocket, new DataCompressor(), deviceIdProvider, scheduledEventsEmitter, ServerCommunicationConfiguration.Default);
         serverAccessPoint = new ServerAccessPoint(serverCommunicationController, serverState);
         userStateController = new UserStateController(serverAccessPoint);
         authenticationController = new AuthenticationController(serverAccessPoint, websocket.GetConnectionOpenedObservable(), serverState, userStateController);

@@ -44,11 +44,10 @@ public class MainMenuTab : UIKit.View
 
         header = UIKit.UIObject.CreateUIElement<TabHeaderView>("Header");
         header.rectTransform.SetParent(rectTransform);
-        var headerTappedSubscription = header.tapped.Subscribe(_ =>
+        header.tapped.Subscribe(_ =>
         {
             ToggleCellOpen();
-        });
-        headerTappedSubscription.AddTo(this);
+        }).AddTo(this);
 
         content = UIKit.UIObject.CreateUIElement<UIKit.View>("Content");
         content.rectTransform.SetParent(rectTransform);

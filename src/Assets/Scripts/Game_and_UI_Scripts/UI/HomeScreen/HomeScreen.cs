@@ -103,11 +103,10 @@ public class HomeScreen : UIKit.Screen
         webPageTab.SetUpWith(webPageViewModel);
         challengesTab.SetUpWith(challengeViewModel, scrollView);
 
-        var subscription = activeMatchesViewModel.activeMatchExists.Subscribe(exists =>
+        activeMatchesViewModel.activeMatchExists.Subscribe(exists =>
         {
             activeMatchesTab.gameObject.SetActive(exists);
-        });
-        subscription.AddTo(view);
+        }).AddTo(view);
     }
 
     private void UpdateLayout()
