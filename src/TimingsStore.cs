@@ -42,7 +42,7 @@ public class TimingsStore
             case AdLocation.AfterMoveInCorrespondenceMatch:
                 return ParseTime(timings.timeOfLastAdDisplayedAfterMoveInCorrespondenceGame);
             case AdLocation.General:
-                return Convert.ToDateTime(timeOfLastAdDisplayed);
+                return timeOfLastAdDisplayed;
         }
 
         return null;

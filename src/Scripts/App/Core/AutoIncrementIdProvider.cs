@@ -6,8 +6,6 @@ public class AutoIncrementIdProvider
 
     public int NewId()
     {
-        int id = currentId + 1;
-        currentId = id;
-        return id;
+        return ++currentId;
     }
 }
