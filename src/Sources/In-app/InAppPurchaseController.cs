@@ -43,7 +43,7 @@ public class InAppPurchaseController : IStoreListener
 		return inAppStoreController != null && inAppStoreExtensionProvider != null;
 	}
 
-	public void BuyConsumable(PurchaseProduct product)
+	public void BuyProduct(PurchaseProduct product)
 	{
 		BuyProductID(ProductIdFor(product));
 	}
