@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GameModel;
 using UniRx;
-using TimeSpan = System.TimeSpan;
 
 public interface IBoardViewModel
 {
