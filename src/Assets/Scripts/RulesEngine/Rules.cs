@@ -433,9 +433,7 @@ public class Rules : IRules
             return false;
         }
         var fileDifference = kingOrigin.File - kingTarget.File;
-        bool isCastlingMove = fileDifference >= 2 || fileDifference <= -2;
-
-        return isCastlingMove;
+        return fileDifference >= 2 || fileDifference <= -2;
 
     }
 
@@ -510,8 +508,7 @@ public class Rules : IRules
         }
 
         var rankDifference = originSquare.Rank - targetSquare.Rank;
-        bool isDoublePawnMove = rankDifference == 2 || rankDifference == -2;
-        return isDoublePawnMove;
+        return rankDifference == 2 || rankDifference == -2;
         
     }
 
