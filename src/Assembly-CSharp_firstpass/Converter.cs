@@ -5,13 +5,11 @@ public static class Converter
 {
     public static Square SquareFromIndexPath(IndexPath indexPath)
     {
-        Square square = new Square((File)(indexPath.j + 1),indexPath.i + 1);
-        return square;
+        return new Square((File)(indexPath.j + 1),indexPath.i + 1);
     }
 
     public static IndexPath IndexPathFromSquare(Square square)
     {
-        IndexPath indexPath = new IndexPath(square.Rank - 1,(int)square.File - 1);
-        return indexPath;
+        return new IndexPath(square.Rank - 1,(int)square.File - 1);
     }
 }

@@ -32,8 +32,7 @@ public class GameFactory {
 
   public string CreateNewGamePGN(ColoringSetting coloringSetting) {
     var boardState = boardSetupGenerator.GenerateSetupForSettings(coloringSetting);
-    var gameSetupStateString = gameFormatter.FormatGameWithState(boardState);
-    return gameSetupStateString;
+    return gameFormatter.FormatGameWithState(boardState);
   }
 
   public Game CreateNewLocalGame(PlayerColor playerColor, MatchSettings matchSettings) {
@@ -129,20 +128,17 @@ public class GameFactory {
                                           ColoringSetting.Pattern,
                                           gameFormatter.FormatGame(pgnGame),
                                           clockTimes);
-    var gameAndPGN = new MMTuple<Game, System.Collections.Generic.List<MoveTextEntry>>(CreateLocalGame(newGameState), pgnMovesList);
-    return gameAndPGN;
+    return new MMTuple<Game, System.Collections.Generic.List<MoveTextEntry>>(CreateLocalGame(newGameState), pgnMovesList);
   }
 
   private BoardViewModel CreateBoardViewModelFromPGN(GameController gameController, bool onlineGame) {
     var moveFormatter = new MoveFormatter();
     var moveGenerator = new MoveGenerator(rules, MoveGenerator.DefaultInitialState);
-    var boardViewModel = new BoardViewModel(gameController, moveGenerator, moveFormatter, settingsStore, onlineGame, rules);
-    return boardViewModel;
+    return new BoardViewModel(gameController, moveGenerator, moveFormatter, settingsStore, onlineGame, rules);
   }
 
   private GameController CreateGameController(PGNGame pgnGame, PlayerColor userColor, Clock clock, GameModel.EndGameType? endGameType) {
     var orderedIdProvider = new AutoIncrementIdProvider();
-    var gameController = new GameController(orderedIdProvider, rules, clockTimesCalculator, pgnGame.boardSetup, pgnGame.moveTextList, new GameResultWithReason(pgnGame.result, endGameType), userColor, clock);
-    return gameController;
+    return new GameController(orderedIdProvider, rules, clockTimesCalculator, pgnGame.boardSetup, pgnGame.moveTextList, new GameResultWithReason(pgnGame.result, endGameType), userColor, clock);
   }
 }
