@@ -51,21 +51,18 @@ public class LocalGameStore : ILocalGameStore
     public LocalGameState[] LoadAllGames()
     {
         var files = directoryManager.GetFiles(fileSystem.localGamesDirectoryPath, fileSystem.localGamesSearchString);
-        var localGames = (from path in files select LoadExistingGameFromPath(path)).ToArray();
-        return localGames;
+        return (from path in files select LoadExistingGameFromPath(path)).ToArray();
     }
 
     private LocalGameState LoadExistingGameFromPath(string path)
     {
         var json = fileManager.ReadAllText(path);
-        var localGameState = JsonConvert.DeserializeObject<LocalGameState>(json);
-        return localGameState;
+        return JsonConvert.DeserializeObject<LocalGameState>(json);
     }
 
     private bool LocalGameExists(string id)
     {
         var gamePath = fileSystem.LocalGamePathForGameWithId(id);
-        var fileExists = fileManager.FileExists(gamePath);
-        return fileExists;
+        return fileManager.FileExists(gamePath);
     }
 }
