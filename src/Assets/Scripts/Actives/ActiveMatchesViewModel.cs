@@ -24,9 +24,9 @@ public class ActiveMatchesViewModel
     {
         get
         {
-            var localGameObservables = gameRepository.localGames.ObserveCountChanged().StartWith(0).Select(_ => gameRepository.localGames.Select(game => game.gameController.GetBoardStateChangedObservable()).Merge()).Switch();
+            var localGameObservables = BoardStateChangesOf(gameRepository.localGames);
 
-            var onlineGameObservables = gameRepository.onlineGames.ObserveCountChanged().StartWith(0).Select(_ => gameRepository.onlineGames.Select(game => game.gameController.GetBoardStateChangedObservable()).Merge()).Switch();
+            var onlineGameObservables = BoardStateChangesOf(gameRepository.onlineGames);
 
             var onlineGamesContentChanged = gameRepository.onlineGames.ObserveCountChanged().AsUnitObservable();
             var localGamesContentChanged = gameRepository.localGames.ObserveCountChanged().AsUnitObservable();
@@ -43,6 +43,14 @@ public class ActiveMatchesViewModel
         }
     }
 
+
+    // board changes of every game in the collection, followed again whenever games are added or removed
+    private IObservable<Unit> BoardStateChangesOf(ReactiveCollection<Game> gameCollection)
+    {
+        return gameCollection.ObserveCountChanged().StartWith(0)
+            .Select(_ => gameCollection.Select(game => game.gameController.GetBoardStateChangedObservable()).Merge())
+            .Switch();
+    }
 
     public int numberOfActiveMatches => sortedGames.Count;
 
